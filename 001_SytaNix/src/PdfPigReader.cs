@@ -274,7 +274,7 @@ namespace SytaNix
                         };
                         // Only TextOrder buffers letters by TextSequence for merging. Other
                         // layouts add one token per letter.
-                        if (pdfReadOptions.TokenLayoutType != TokenLayoutType.TextOrder)
+                        if (pdfReadOptions.TokenLayoutType != TokenLayoutType.FollowPdfSequence)
                         {
                             ivyDoc.Tokens.Add(token);
                         }
@@ -472,19 +472,20 @@ namespace SytaNix
                         byte[] bytes;
                         Bitmap bmp = null;
                         // PNG is preferred, then decoded bytes, then the raw stream bytes. The
-                        // list is copied into an array.
+                        // memory is copied into an array.
                         if (!image.TryGetPng(out bytes))
                         {
-                            System.Collections.Generic.IReadOnlyList<System.Byte> iBytes;
-                            if (!image.TryGetBytes(out iBytes))
+                            System.ReadOnlyMemory<System.Byte> iBytes;
+                            System.Memory<System.Byte> decoded;
+                            if (image.TryGetBytesAsMemory(out decoded))
                             {
-                                iBytes = image.RawBytes;
+                                iBytes = decoded;
                             }
-                            bytes = new byte[iBytes.Count];
-                            for (int k = 0; k < iBytes.Count; k++)
+                            else
                             {
-                                bytes[k] = iBytes[k];
+                                iBytes = image.RawMemory;
                             }
+                            bytes = iBytes.ToArray();
                         }
                         try
                         {
@@ -540,7 +541,7 @@ namespace SytaNix
                                 if (pdfReadOptions.OCR)
                                 {
                                     bool ocrThisImage = false;
-                                    // NoText counts tokens from the whole document so far, not
+                                    // WhenNoText counts tokens from the whole document so far, not
                                     // just this page. In TextOrder mode, this page's last text
                                     // group is still in TempTokens until the flush after the image
                                     // loop, so it is not counted here.
@@ -548,14 +549,14 @@ namespace SytaNix
                                     {
                                         ocrThisImage = true;
                                     }
-                                    else if (pdfReadOptions.OcrMode == OcrMode.NoText)
+                                    else if (pdfReadOptions.OcrMode == OcrMode.WhenNoText)
                                     {
                                         if (ivyDoc.Tokens.Count == 0)
                                         {
                                             ocrThisImage = true;
                                         }
                                     }
-                                    else if (pdfReadOptions.OcrMode == OcrMode.NotOverText)
+                                    else if (pdfReadOptions.OcrMode == OcrMode.WhenNoOverlappingText)
                                     {
                                         ocrThisImage = true;
                                         for (int k = 0; k < ivyDoc.Tokens.Count; k++)
@@ -661,7 +662,7 @@ namespace SytaNix
                 {
                     var token = TempTokens[j];
                     if (
-                        prevtoken.Overlap(token, pdfReadOptions.TokenMergeTolerance) &&
+                        prevtoken.Overlap(token, (float)pdfReadOptions.TokenMergeTolerance) &&
                         prevtoken.Font == token.Font && prevtoken.Bold == token.Bold &&
                         prevtoken.Italic == token.Italic && Math.Abs(prevtoken.Height - token.Height) < 0.1 &&
                         (!pdfReadOptions.SplitTokensByLines || !IvyDocument.SeparatedByVerticalLine(prevtoken, token, Lines, linePageStart))

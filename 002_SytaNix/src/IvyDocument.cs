@@ -488,7 +488,7 @@ namespace SytaNix
               {
                 // Unlike the other mode, font names are not compared here. Tokens whose font
                 // starts with "Annotation" never merge.
-                if (t1.Overlap(t2, pdfReadOptions.TokenMergeTolerance) &&
+                if (t1.Overlap(t2, (float)pdfReadOptions.TokenMergeTolerance) &&
                   t1.Bold == t2.Bold &&
                   t1.Italic == t2.Italic &&
                   Math.Abs(t1.Height - t2.Height) < .1 &&
@@ -522,7 +522,7 @@ namespace SytaNix
               Tokens.RemoveAll(x => string.IsNullOrWhiteSpace(x.Text.Trim(new char[] { '…' })));
               CombineTokens(delegate (Token t1, Token t2)
               {
-                if (t1.Overlap(t2, pdfReadOptions.TokenMergeTolerance) &&
+                if (t1.Overlap(t2, (float)pdfReadOptions.TokenMergeTolerance) &&
                   t1.Font == t2.Font &&
                   t1.Bold == t2.Bold &&
                   t1.Italic == t2.Italic &&
