@@ -359,10 +359,10 @@ namespace IvyTemplate
         {
             try
             {
-                TextPosition pos = TextPosition.Geometric_Compact;
+                TextPosition pos = TextPosition.GeometricCompact;
                 if (radioGeometricSpaced.Checked)
                 {
-                    pos = TextPosition.Geometric_Spaced;
+                    pos = TextPosition.GeometricSpaced;
                 }
 
                 if (radioTokenOrder.Checked)
@@ -387,7 +387,7 @@ namespace IvyTemplate
                 string extr;
                 // When every input matches the designer defaults, the parameterless overload is
                 // used.
-                if (pos==TextPosition.Geometric_Compact && removeBlanks == true && trim == true && dev == 5)
+                if (pos==TextPosition.GeometricCompact && removeBlanks == true && trim == true && dev == 5)
                 {
                     extr = np.ExtractText();
                 }
