@@ -1,5 +1,4 @@
 using SytaNix;
-using SytaNix.Tokens;
 using Microsoft.CodeAnalysis;
 
 namespace IvyTemplateLib
