@@ -40,6 +40,12 @@ namespace WeifenLuo.WinFormsUI.Docking
             protected override int MeasureHeight() { return 0; }
             protected override Rectangle GetTabBounds(Tab tab) { return Rectangle.Empty; }
             protected override IDockContent HitTest(Point point) { return null; }
+
+            /// <summary>The panel lays the strip over its whole area; it keeps no size, so the panes show.</summary>
+            protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+            {
+                base.SetBoundsCore(0, 0, 0, 0, specified);
+            }
         }
 
         /// <summary>The pane's title on a blue bar; dragging it moves the pane.</summary>

@@ -63,6 +63,9 @@ namespace SytaNix
             for (Type t = type; t != null; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    // Event handlers belong to the original, not to its copy.
+                    if (typeof(Delegate).IsAssignableFrom(f.FieldType))
+                        continue;
                     object value = f.GetValue(obj);
                     f.SetValue(result, f.IsNotSerialized ? value : copy(value, copies));
                 }

@@ -4,6 +4,7 @@ using System;
 using BrightIdeasSoftware;
 using IvyTemplateLib;
 using System.Windows.Forms;
+using SytaNix;
 using System.Linq;
 
 namespace IvyTemplate

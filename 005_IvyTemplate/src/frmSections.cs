@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 using SytaNix;
-using IvyDocumentReader;
 using System.Linq;
 using IvyTemplateLib;
 using BrightIdeasSoftware;

@@ -483,7 +483,7 @@ namespace IvyTemplate
                 MessageBox.Show("Only PDF files can be saved as IPB");
                 return;
             }
-            const IvyDocument.IpbType saveType = IvyDocument.IpbType.All;
+            const IvyDocument.IpbType saveType = IvyDocument.IpbType.Version2;
             saveIpbDialog.FileName = model.previewPanel.FileName.Replace(".pdf", ".ipb");
             saveIpbDialog.OverwritePrompt = Program.InteractiveMode;
             DialogResult res = saveIpbDialog.ShowDialog();
@@ -603,17 +603,17 @@ namespace IvyTemplate
                 options.chkSplitTokensByLines.Checked = pdfReadOptions.SplitTokensByLines;
                 options.nuTokenMergeTolerance.Value = pdfReadOptions.TokenMergeTolerance;
 
-                if (pdfReadOptions.TokenLayoutType == TokenLayoutType.UseWhitespace)
+                if (pdfReadOptions.TokenLayoutType == TokenLayoutType.UseWhitespaceTokens)
                 {
                     options.radioUseWhitespace.Checked = true;
                 }
 
-                if (pdfReadOptions.TokenLayoutType == TokenLayoutType.IgnoreWhitespace)
+                if (pdfReadOptions.TokenLayoutType == TokenLayoutType.IgnoreWhitespaceTokens)
                 {
                     options.radioIgnoreWhitespace.Checked = true;
                 }
 
-                if (pdfReadOptions.TokenLayoutType == TokenLayoutType.FollowPdf)
+                if (pdfReadOptions.TokenLayoutType == TokenLayoutType.FollowPdfSequence)
                 {
                     options.radioFollowPdf.Checked = true;
                 }
@@ -637,7 +637,7 @@ namespace IvyTemplate
                     options.radioWhenNoText.Checked = true;
                 }
 
-                if (pdfReadOptions.OcrMode == OcrMode.WhenNoOverlap)
+                if (pdfReadOptions.OcrMode == OcrMode.WhenNoOverlappingText)
                 {
                     options.radioWhenNoOverlap.Checked = true;
                 }
@@ -654,17 +654,17 @@ namespace IvyTemplate
                     pdfReadOptions.TokenMergeTolerance = options.nuTokenMergeTolerance.Value;
                     if (options.radioUseWhitespace.Checked)
                     {
-                        pdfReadOptions.TokenLayoutType = TokenLayoutType.UseWhitespace;
+                        pdfReadOptions.TokenLayoutType = TokenLayoutType.UseWhitespaceTokens;
                     }
 
                     if (options.radioIgnoreWhitespace.Checked)
                     {
-                        pdfReadOptions.TokenLayoutType = TokenLayoutType.IgnoreWhitespace;
+                        pdfReadOptions.TokenLayoutType = TokenLayoutType.IgnoreWhitespaceTokens;
                     }
 
                     if (options.radioFollowPdf.Checked)
                     {
-                        pdfReadOptions.TokenLayoutType = TokenLayoutType.FollowPdf;
+                        pdfReadOptions.TokenLayoutType = TokenLayoutType.FollowPdfSequence;
                     }
 
                     if (options.radioNone.Checked)
@@ -688,7 +688,7 @@ namespace IvyTemplate
 
                     if (options.radioWhenNoOverlap.Checked)
                     {
-                        pdfReadOptions.OcrMode = OcrMode.WhenNoOverlap;
+                        pdfReadOptions.OcrMode = OcrMode.WhenNoOverlappingText;
                     }
 
                 }

@@ -83,7 +83,7 @@ namespace IvyTemplate
                         // read. The -e/-v path repeats the same two steps in the same order.
                         SytaNix.PdfParser.Version = SytaNix.StdUtils.GetStopExecCryptoValue();
                         
-                        new SytaNix.PdfParser(SytaNix.IvyDocumentReader.ReadPdf(inputFile, null)).IvyDocument.SaveIpb(outputFile, SytaNix.IvyDocument.IpbType.Compressed);
+                        new SytaNix.PdfParser(SytaNix.IvyDocumentReader.ReadPdf(inputFile, null)).IvyDocument.SaveIpb(outputFile, SytaNix.IvyDocument.IpbType.Version2);
                         Console.WriteLine("Ipb saved successfully");
                         return 0;
                     }
@@ -226,7 +226,7 @@ namespace IvyTemplate
                     {
                         try
                         {
-                            PP = new SytaNix.PdfParser(SytaNix.IvyDocument.LoadIpb(inputFile, PRO, SytaNix.IvyDocument.IpbType.Compressed));
+                            PP = new SytaNix.PdfParser(SytaNix.IvyDocument.LoadIpb(inputFile, PRO, SytaNix.IvyDocument.IpbType.Version2));
                         }
                         catch (Exception ex)
                         {
