@@ -126,7 +126,28 @@ namespace IvyTemplate
             tokenProperties.Hide();
             toolbox.Hide();
 
+            model.TemplateLibraryChanged += () => bsTemplates.DataSource = model.templateLibrary.Templates;
+            bsTemplates.PositionChanged += bsTemplates_PositionChanged;
             initTemplates();
+        }
+
+        /// <summary>
+        /// Selects in the template explorer the template that bsTemplates points at.
+        /// </summary>
+        private void bsTemplates_PositionChanged(object sender, EventArgs e)
+        {
+            if (bsTemplates.Position < 0 || bsTemplates.Position >= bsTemplates.Count)
+            {
+                return;
+            }
+            for (int i = 0; i < templateTree.tv1.Items.Count; i++)
+            {
+                var item = ((BrightIdeasSoftware.OLVListItem)templateTree.tv1.Items[i]).RowObject as TreeItem;
+                if (item != null && item.ItemType == TreeItemType.Template && item.Template == bsTemplates[bsTemplates.Position])
+                {
+                    templateTree.tv1.SelectedIndex = i;
+                }
+            }
         }
 
         private void Model_PreviewPanelSelected(PreviewPanel previewPanel)
