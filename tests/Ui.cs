@@ -7,22 +7,55 @@ using Xunit;
 
 namespace IvyTests
 {
-    /// <summary>Runs a test's window work on a thread of its own, as a WinForms program does.</summary>
+    /// <summary>
+    /// Runs the tests' window work on one thread of its own, as a WinForms program does; Mono's
+    /// X11 driver serves the first window thread, so all tests share it.
+    /// </summary>
     static class Ui
     {
+        static readonly System.Collections.Concurrent.BlockingCollection<Action> work = new System.Collections.Concurrent.BlockingCollection<Action>();
+
+        static Ui()
+        {
+            var thread = new Thread(() =>
+            {
+                foreach (Action action in work.GetConsumingEnumerable())
+                    action();
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+        }
+
         public static void Run(Action action)
         {
             Exception error = null;
-            var thread = new Thread(() =>
+            using (var done = new ManualResetEventSlim())
             {
-                try { action(); }
-                catch (Exception e) { error = e; }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
+                work.Add(() =>
+                {
+                    try { action(); }
+                    catch (Exception e) { error = e; }
+                    finally { done.Set(); }
+                });
+                done.Wait();
+            }
             if (error != null)
                 throw new Exception(error.Message, error);
+        }
+
+        /// <summary>
+        /// Takes up a quit that an earlier window's Application.Exit left for this thread, so the
+        /// next message loop runs until it is told to end.
+        /// </summary>
+        public static void TakeUpPendingQuit()
+        {
+            using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) => Application.ExitThread();
+                timer.Start();
+                Application.Run();
+                timer.Stop();
+            }
         }
 
         /// <summary>Answers the next dialog of type T that opens, as a user would.</summary>
