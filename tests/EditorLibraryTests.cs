@@ -19,35 +19,7 @@ namespace IvyTests
         static readonly Assembly Exe = typeof(frmMain).Assembly;
         static readonly string Examples = Path.GetDirectoryName(typeof(EditorLibraryTests).Assembly.Location);
 
-        static string temp(string name, string text = null)
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "ivytests");
-            Directory.CreateDirectory(dir);
-            string file = Path.Combine(dir, name);
-            if (text != null)
-                File.WriteAllText(file, text);
-            return file;
-        }
 
-        static void withEditor(Action<frmMain, EditorModel> test)
-        {
-            Ui.Run(() =>
-            {
-                Exe.GetType("IvyTemplate.Program").GetField("InteractiveMode").SetValue(null, false);
-                var main = new frmMain();
-                main.Show();
-                Application.DoEvents();
-                try
-                {
-                    test(main, main.toolbox.model);
-                }
-                finally
-                {
-                    main.toolbox.model.templateChanged = false;
-                    main.Close();
-                }
-            });
-        }
 
         static int select(TreeListView tree, string name)
         {
@@ -59,7 +31,7 @@ namespace IvyTests
         [Fact]
         public void EditsALibraryAndSavesAndOpensIt()
         {
-            withEditor((main, model) =>
+            Ui.WithEditor((main, model) =>
             {
                 TreeListView tree = main.templateTree.tv1;
                 Ui.Click(main, "newLibraryToolStripMenuItem_Click");
@@ -89,7 +61,7 @@ namespace IvyTests
                 main.templateTree.GetType().GetMethod("tv1_KeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main.templateTree, new object[] { tree, new KeyEventArgs(Keys.Delete) });
                 Assert.Equal(new[] { "Total" }, template.Fields.Select(f => f.Name));
 
-                model.Filename = temp("edited.tl");
+                model.Filename = Ui.Temp("edited.tl");
                 Ui.Click(main, "saveToolStripMenuItem_Click");
                 Assert.False(model.templateChanged);
                 Template saved = TemplateLibrary.LoadTemplateLibrary(model.Filename).Templates.Single(t => t.TemplateName == "Invoice");
@@ -106,7 +78,7 @@ namespace IvyTests
         [Fact]
         public void OptionsDialogChangesTheReadOptions()
         {
-            withEditor((main, model) =>
+            Ui.WithEditor((main, model) =>
             {
                 Ui.Answer<frmOptions>(f =>
                 {
@@ -130,13 +102,13 @@ namespace IvyTests
         [Fact]
         public void BulkProcessingShowsOneTabAFile()
         {
-            withEditor((main, model) =>
+            Ui.WithEditor((main, model) =>
             {
                 model.templateLibrary.Templates[0].Fields.Add(new Field() { Name = "Lines", Code = "s.Split('\\n').Length" });
                 Ui.Click(main, "bulkFileProcessingToolStripMenuItem_Click");
                 RunTemplate run = Application.OpenForms.OfType<RunTemplate>().Single();
-                run.lstFiles.Items.Add(temp("one.txt", "a\nb"));
-                run.lstFiles.Items.Add(temp("two.txt", "a\nb\nc"));
+                run.lstFiles.Items.Add(Ui.Temp("one.txt", "a\nb"));
+                run.lstFiles.Items.Add(Ui.Temp("two.txt", "a\nb\nc"));
 
                 frmResults results = run.ShowResults();
                 TabControl tabs = Ui.Get<TabControl>(results, "tabControl1");
@@ -162,16 +134,16 @@ namespace IvyTests
         [Fact]
         public void CommandLineStopsAtTheLicenceForPdfAndIpb()
         {
-            string pdf = temp("cli.pdf");
+            string pdf = Ui.Temp("cli.pdf");
             File.WriteAllBytes(pdf, TestDocuments.InvoicePdf());
-            string ipb = temp("cli.ipb");
+            string ipb = Ui.Temp("cli.ipb");
             TestDocuments.Invoice().SaveIpb(ipb);
             string library = Path.Combine(Examples, "Invoice.tl");
             int code;
 
-            Assert.Contains("Error: License expired!", exe("-inw \"" + pdf + "\" \"" + temp("out.ipb") + "\"", out code));
+            Assert.Contains("Error: License expired!", exe("-inw \"" + pdf + "\" \"" + Ui.Temp("out.ipb") + "\"", out code));
             Assert.Equal(1, code);
-            Assert.Contains("Error reading PDF: License expired!", exe("-e \"" + pdf + "\" \"" + temp("out.json") + "\" \"" + library + "\" Auto", out code));
+            Assert.Contains("Error reading PDF: License expired!", exe("-e \"" + pdf + "\" \"" + Ui.Temp("out.json") + "\" \"" + library + "\" Auto", out code));
             Assert.Equal(1, code);
             Assert.Contains("Error reading Ipb: License expired!", exe("-v \"" + ipb + "\" \"" + library + "\" Invoice", out code));
             Assert.Equal(1, code);
@@ -192,7 +164,7 @@ namespace IvyTests
         [Fact]
         public void OpenOptionShowsTheLibraryTemplateAndDocuments()
         {
-            string notes = temp("notes.txt", "Total 42");
+            string notes = Ui.Temp("notes.txt", "Total 42");
             string library = Path.Combine(Examples, "Invoice.tl");
             MethodInfo main = Exe.GetType("IvyTemplate.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
             Ui.Run(() =>
@@ -215,7 +187,7 @@ namespace IvyTests
                 Assert.Equal("Invoice", selected);
                 Assert.Equal("Total 42", document);
 
-                string pdf = temp("open.pdf");
+                string pdf = Ui.Temp("open.pdf");
                 File.WriteAllBytes(pdf, TestDocuments.InvoicePdf());
                 Assert.Equal(1, main.Invoke(null, new object[] { new[] { "-o", pdf + "|" + notes, library, "Invoice" } }));
                 foreach (Form form in Application.OpenForms.OfType<frmMain>().ToList())

@@ -18,38 +18,7 @@ namespace IvyTests
     [Collection("Windows")]
     public class EditorTests
     {
-        static readonly Type Program = typeof(frmMain).Assembly.GetType("IvyTemplate.Program");
 
-        static string temp(string name, string text = null)
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "ivytests");
-            Directory.CreateDirectory(dir);
-            string file = Path.Combine(dir, name);
-            if (text != null)
-                File.WriteAllText(file, text);
-            return file;
-        }
-
-        /// <summary>The editor as the program starts it, with its model.</summary>
-        static void withEditor(Action<frmMain, EditorModel> test)
-        {
-            Ui.Run(() =>
-            {
-                Program.GetField("InteractiveMode").SetValue(null, false);
-                var main = new frmMain();
-                main.Show();
-                Application.DoEvents();
-                try
-                {
-                    test(main, main.toolbox.model);
-                }
-                finally
-                {
-                    main.toolbox.model.templateChanged = false;
-                    main.Close();
-                }
-            });
-        }
 
         static void mouseDown(Control control, Point p, MouseButtons button)
         {
@@ -59,7 +28,7 @@ namespace IvyTests
         [Fact]
         public void MainWindowOpensWithItsDockedPanes()
         {
-            withEditor((main, model) =>
+            Ui.WithEditor((main, model) =>
             {
                 Assert.Equal(DockState.DockLeft, main.templateTree.DockState);
                 Assert.Equal(DockState.DockLeft, main.templateProperties.DockState);
@@ -74,9 +43,9 @@ namespace IvyTests
         [Fact]
         public void OpeningAPdfStopsAtTheLicenceAndAHandedParserPreviewsAndFinds()
         {
-            withEditor((main, model) =>
+            Ui.WithEditor((main, model) =>
             {
-                string pdf = temp("invoice.pdf");
+                string pdf = Ui.Temp("invoice.pdf");
                 File.WriteAllBytes(pdf, TestDocuments.InvoicePdf());
                 Assert.Equal("License expired!", Assert.Throws<Exception>(() => main.OpenPdfFile(pdf)).Message);
                 Assert.Empty(model.previewPanels);
@@ -97,7 +66,7 @@ namespace IvyTests
         [Fact]
         public void ClickingATokenShowsItsProperties()
         {
-            withEditor((main, model) =>
+            Ui.WithEditor((main, model) =>
             {
                 PreviewPanel preview = model.Show(TestDocuments.InvoiceParser(), "invoice.pdf");
                 Application.DoEvents();
@@ -115,9 +84,9 @@ namespace IvyTests
         [Fact]
         public void SpreadsheetsAndTextFilesGetTheirPreviews()
         {
-            withEditor((main, model) =>
+            Ui.WithEditor((main, model) =>
             {
-                string xlsx = temp("sheets.xlsx");
+                string xlsx = Ui.Temp("sheets.xlsx");
                 using (var wb = new XLWorkbook())
                 {
                     wb.AddWorksheet("Summary").Cell(2, 1).Value = "Total";
@@ -131,10 +100,10 @@ namespace IvyTests
                 Assert.Equal("42", sheets.Parser.Find("Total").Right().Text);
                 Assert.Equal(ParserType.DataSet, model.currentParserType);
 
-                string csv = temp("items.csv", "Name,Amount\r\nPear,5\r\n");
+                string csv = Ui.Temp("items.csv", "Name,Amount\r\nPear,5\r\n");
                 Assert.Equal("5", new DataSetParser() { DataSet = EditorModel.ReadDataSet(csv) }.Find("Pear").Right().Text);
 
-                main.OpenTextFile(temp("notes.txt", "Total 42\r\nThanks"));
+                main.OpenTextFile(Ui.Temp("notes.txt", "Total 42\r\nThanks"));
                 Application.DoEvents();
                 var text = (PreviewPanelString)main.Controls.OfType<DockPanel>().Single().Documents.Last();
                 Assert.Equal("Total 42\r\nThanks", text.Parser);
@@ -146,7 +115,7 @@ namespace IvyTests
         [Fact]
         public void ToolboxTableAndGridShowTheRows()
         {
-            withEditor((main, model) =>
+            Ui.WithEditor((main, model) =>
             {
                 model.Show(TestDocuments.InvoiceParser(), "invoice.pdf");
                 model.parser.Find("Item");

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -56,6 +57,38 @@ namespace IvyTests
                 Application.Run();
                 timer.Stop();
             }
+        }
+
+        /// <summary>The editor as the program starts it, on the command line's error path.</summary>
+        public static void WithEditor(Action<IvyTemplate.frmMain, IvyTemplate.EditorModel> test)
+        {
+            Run(() =>
+            {
+                typeof(IvyTemplate.frmMain).Assembly.GetType("IvyTemplate.Program").GetField("InteractiveMode").SetValue(null, false);
+                var main = new IvyTemplate.frmMain();
+                main.Show();
+                Application.DoEvents();
+                try
+                {
+                    test(main, main.toolbox.model);
+                }
+                finally
+                {
+                    main.toolbox.model.templateChanged = false;
+                    main.Close();
+                }
+            });
+        }
+
+        /// <summary>A file in the tests' temporary folder, written when text is given.</summary>
+        public static string Temp(string name, string text = null)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ivytests");
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, name);
+            if (text != null)
+                File.WriteAllText(file, text);
+            return file;
         }
 
         /// <summary>Answers the next dialog of type T that opens, as a user would.</summary>
