@@ -68,6 +68,15 @@ namespace IvyTests
                 Assert.Equal("p.Reset().Find(\"Total\").Right().ToNumber()", saved.Fields.Single().Code);
                 Assert.Equal("value > 0", saved.Fields.Single().UnitTest);
 
+                model.Filename = Ui.Temp("saved as.tl");
+                File.Delete(model.Filename);
+                Ui.Get<SaveFileDialog>(main, "saveLibraryDialog").InitialDirectory = Path.GetDirectoryName(model.Filename);
+                Ui.AnswerFileDialog("Save");
+                Ui.Click(main, "saveAsToolStripMenuItem_Click");
+                Assert.Equal("saved as.tl - Ivy Template Editor", main.Text);
+                Assert.True(File.Exists(model.Filename));
+                File.Delete(model.Filename);
+
                 main.OpenLibrary(Path.Combine(Examples, "Invoice.tl"));
                 Assert.Equal("Invoice.tl - Ivy Template Editor", main.Text);
                 Assert.Equal(new[] { "Document", "Invoice" }, model.templateLibrary.Templates.Select(t => t.TemplateName));

@@ -111,6 +111,23 @@ namespace IvyTests
             Answer<Form>(f => f.DialogResult = result, f => f.GetType().Name == "MessageBoxForm");
         }
 
+        /// <summary>Presses a button of the next file dialog, such as Save.</summary>
+        public static void AnswerFileDialog(string button)
+        {
+            Answer<Form>(f => find(f, button).PerformClick(), f => f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm");
+        }
+
+        static Button find(Control parent, string text)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                Button b = c as Button != null && c.Text.Replace("&", "") == text ? (Button)c : find(c, text);
+                if (b != null)
+                    return b;
+            }
+            return null;
+        }
+
         /// <summary>A form's control, as the designer named it.</summary>
         public static T Get<T>(object owner, string name)
         {
