@@ -116,7 +116,6 @@ namespace IvyTemplate
             if (current != null)
             {
                 RectangleF r = onCanvas(current.Page, current.X, current.Y, current.Width, current.Height);
-                scroller.ScrollControlIntoView(canvas);
                 if (r.Top < -scroller.AutoScrollPosition.Y || r.Bottom > -scroller.AutoScrollPosition.Y + scroller.ClientSize.Height)
                     scroller.AutoScrollPosition = new Point(-scroller.AutoScrollPosition.X, Math.Max(0, (int)r.Top - scroller.ClientSize.Height / 3));
             }

@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace IvyTemplate
@@ -12,11 +11,7 @@ namespace IvyTemplate
         public frmNewField()
         {
             Text = "New Field";
-            ClientSize = new Size(384, 110);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MaximizeBox = false;
-            MinimizeBox = false;
+            Helper.SetDialogStyle(this, 384, 110);
             var cmdOk = new Button { Text = "OK", Left = 216, Top = 74, DialogResult = DialogResult.OK };
             var cmdCancel = new Button { Text = "Cancel", Left = 297, Top = 74, DialogResult = DialogResult.Cancel };
             AcceptButton = cmdOk;

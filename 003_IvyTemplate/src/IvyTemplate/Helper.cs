@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace IvyTemplate
@@ -9,6 +10,16 @@ namespace IvyTemplate
         {
             form.StartPosition = FormStartPosition.CenterScreen;
             form.Show(owner);
+        }
+
+        /// <summary>Makes a form a fixed dialog of the given client size, centred on its parent.</summary>
+        public static void SetDialogStyle(Form form, int width, int height)
+        {
+            form.ClientSize = new Size(width, height);
+            form.FormBorderStyle = FormBorderStyle.FixedDialog;
+            form.StartPosition = FormStartPosition.CenterParent;
+            form.MaximizeBox = false;
+            form.MinimizeBox = false;
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace IvyTemplate
@@ -9,11 +8,7 @@ namespace IvyTemplate
         public frmAbout()
         {
             Text = "About";
-            ClientSize = new Size(360, 130);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MaximizeBox = false;
-            MinimizeBox = false;
+            Helper.SetDialogStyle(this, 360, 130);
             var lblAbout = new Label
             {
                 Left = 12, Top = 12, Width = 336, Height = 70,

@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace IvyTemplate
@@ -31,11 +30,7 @@ namespace IvyTemplate
         public frmOptions()
         {
             Text = "Options";
-            ClientSize = new Size(540, 330);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MaximizeBox = false;
-            MinimizeBox = false;
+            Helper.SetDialogStyle(this, 540, 330);
             var layout = new GroupBox { Text = "Token layout", Left = 12, Top = 190, Width = 220, Height = 120 };
             layout.Controls.AddRange(new Control[] { radioUseWhitespace, radioIgnoreWhitespace, radioFollowPdf, radioNone });
             var ocrMode = new GroupBox { Text = "OCR", Left = 250, Top = 100, Width = 270, Height = 100 };
