@@ -141,8 +141,9 @@ namespace BrightIdeasSoftware
             while (pending.Count > 0)
             {
                 object model = pending.Pop();
-                if (!canExpand(model) || !expanded.Add(model))
+                if (!canExpand(model))
                     continue;
+                expanded.Add(model);
                 foreach (object child in ChildrenGetter(model))
                     pending.Push(child);
             }
@@ -259,7 +260,8 @@ namespace BrightIdeasSoftware
 
         /// <summary>
         /// The drop target is the row under the pointer: its upper quarter means above it and its
-        /// lower quarter below it when the sink can drop between rows. Ctrl asks for a copy.
+        /// lower quarter below it when the sink can drop between rows. Ctrl asks for a copy (Mono
+        /// leaves KeyState at 0, so the keyboard's own state is read too).
         /// </summary>
         private ModelDropEventArgs dropArgs(DragEventArgs e)
         {
@@ -282,7 +284,7 @@ namespace BrightIdeasSoftware
                 SourceModels = sources,
                 DropTargetItem = target,
                 DropTargetLocation = location,
-                StandardDropActionFromKeys = (e.KeyState & 8) != 0 ? DragDropEffects.Copy : DragDropEffects.Move,
+                StandardDropActionFromKeys = (e.KeyState & 8) != 0 || (ModifierKeys & Keys.Control) != 0 ? DragDropEffects.Copy : DragDropEffects.Move,
                 Effect = DragDropEffects.Move
             };
         }

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -81,6 +82,36 @@ namespace IvyTests
                 Assert.Equal("Invoice.tl - Ivy Template Editor", main.Text);
                 Assert.Equal(new[] { "Document", "Invoice" }, model.templateLibrary.Templates.Select(t => t.TemplateName));
                 Assert.True(select(tree, "Items") > 0);
+            });
+        }
+
+        [Fact]
+        public void CtrlDraggingATemplateOntoTheLibraryCopiesItUnderANewId()
+        {
+            Ui.WithEditor((main, model) =>
+            {
+                main.OpenLibrary(Path.Combine(Examples, "Invoice.tl"));
+                TreeListView tree = main.templateTree.tv1;
+                OLVListItem library = (OLVListItem)tree.Items[select(tree, "Template Library")];
+                select(tree, "Document");
+                Point p = tree.PointToScreen(new Point(library.Bounds.Left + 5, library.Bounds.Top + library.Bounds.Height / 2));
+                var drag = new DragEventArgs(new DataObject(typeof(TreeListView).FullName, tree.SelectedObjects), 8, p.X, p.Y, DragDropEffects.All, DragDropEffects.None);
+                Ui.AnswerMessageBox(DialogResult.Yes);
+                foreach (string step in new[] { "OnDragOver", "OnDragDrop" })
+                    typeof(TreeListView).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, new object[] { drag });
+
+                Template copy = model.templateLibrary.Templates.Single(t => t.TemplateName == "Document_Copy");
+                Assert.NotEqual("document", copy.TemplateId);
+                Assert.Equal(copy.TemplateId, copy.Extends);
+                tree.ExpandAll();
+                Assert.Single(tree.Items.Cast<OLVListItem>(), item => ((TreeItem)item.RowObject).Name == "Invoice");
+                Template invoice = model.templateLibrary.Templates.Single(t => t.TemplateName == "Invoice");
+                Assert.True(model.templateLibrary.RunTemplate(invoice, new object[] { "invoice.pdf", TestDocuments.InvoiceParser(), new string[0] }, null, out var results, false));
+
+                select(tree, "Document_Copy");
+                Ui.AnswerMessageBox(DialogResult.Yes);
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, new object[] { new KeyEventArgs(Keys.Delete) });
+                Assert.Equal(new[] { "Document", "Invoice" }, model.templateLibrary.Templates.Select(t => t.TemplateName));
             });
         }
 

@@ -356,12 +356,18 @@ namespace IvyTemplate
                     if (e.StandardDropActionFromKeys == DragDropEffects.Copy)
                     {
                         Template newTemplate = source2.Template.Copy();
+                        newTemplate.TemplateId = Guid.NewGuid().ToString();
                         newTemplate.Extends = newExtends;
                         // The suffix is added only when the copy lands beside the original under
                         // the same parent.
                         if (newTemplate.Extends == source2.Template.Extends)
                         {
                             newTemplate.TemplateName = newTemplate.TemplateName + "_Copy";
+                        }
+                        // On the library the copy extends its own id, so it is a root.
+                        if (target.ItemType == TreeItemType.Library)
+                        {
+                            newTemplate.Extends = newTemplate.TemplateId;
                         }
                         model.templateLibrary.Templates.Add(newTemplate);
                     }
