@@ -37,6 +37,8 @@ namespace IvyTemplate
         public event TokenEventHandler TokenSelected;
         public event Action TemplateLibraryChanged;
         public event PropertyChangedEventHandler PropertyChanged;
+        /// <summary>Mono's Binding follows this event of a plain object, not PropertyChanged.</summary>
+        public event EventHandler EnableToolboxChanged;
 
         private TemplateLibrary _templateLibrary;
         private bool _EnableToolbox;
@@ -70,6 +72,7 @@ namespace IvyTemplate
             {
                 _EnableToolbox = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("EnableToolbox"));
+                EnableToolboxChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 

@@ -52,6 +52,7 @@ namespace IvyTemplate
             FileName = fileName;
             ID = id;
             Text = fileName;
+            TabText = System.IO.Path.GetFileName(fileName);
             var cmdFind = new Button { Text = "Find", Left = 210, Top = 3, Width = 60 };
             cmdFind.Click += (s, e) => find();
             txtFind.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) find(); };
@@ -185,11 +186,16 @@ namespace IvyTemplate
             return PdfParser.Tokens.FindIndex(t => t.Page == page && onPage.X >= t.X && onPage.X <= t.X + t.Width && onPage.Y >= t.Y && onPage.Y <= t.Y + t.Height);
         }
 
-        /// <summary>Selects the token at an index of the parser's view and shows its properties.</summary>
+        /// <summary>
+        /// Selects the token at an index of the parser's view, makes it the parser's current token
+        /// and shows its properties.
+        /// </summary>
         public void SelectToken(int index)
         {
             selectedTokenCollectionIndex = index;
             selectedToken = index < 0 ? null : PdfParser.Tokens[index];
+            if (selectedToken != null)
+                PdfParser.Token = selectedToken;
             model.SelectToken(selectedToken);
             canvas.Invalidate();
         }
@@ -276,6 +282,14 @@ namespace IvyTemplate
         {
             base.OnEnter(e);
             model.Select(this);
+        }
+
+        /// <summary>A click on the document's tab shows it; Mono raises no Enter for that click.</summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible)
+                model.Select(this);
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)

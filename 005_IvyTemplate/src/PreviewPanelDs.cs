@@ -30,6 +30,7 @@ namespace IvyTemplate
             Parser = parser;
             FileName = fileName;
             Text = fileName;
+            TabText = System.IO.Path.GetFileName(fileName);
             for (int s = 0; s < parser.DataSet.Tables.Count; s++)
             {
                 int sheet = s;
@@ -62,6 +63,14 @@ namespace IvyTemplate
         {
             base.OnEnter(e);
             model.Select(this);
+        }
+
+        /// <summary>A click on the document's tab shows it; Mono raises no Enter for that click.</summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible)
+                model.Select(this);
         }
     }
 }

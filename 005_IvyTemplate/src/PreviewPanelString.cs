@@ -26,6 +26,7 @@ namespace IvyTemplate
             Parser = text;
             FileName = fileName;
             Text = fileName;
+            TabText = System.IO.Path.GetFileName(fileName);
             txtText.Text = text;
             txtText.MouseUp += (s, e) => location();
             txtText.KeyUp += (s, e) => location();
@@ -34,8 +35,9 @@ namespace IvyTemplate
 
         void location()
         {
-            int line = txtText.GetLineFromCharIndex(txtText.SelectionStart);
-            int column = txtText.SelectionStart - txtText.GetFirstCharIndexFromLine(line);
+            string before = txtText.Text.Substring(0, txtText.SelectionStart);
+            int line = before.Split('\n').Length - 1;
+            int column = before.Length - before.LastIndexOf('\n') - 1;
             CursorLocationChanged?.Invoke(column, line, "Line: " + (line + 1) + "  Column: " + (column + 1) + "  Position: " + txtText.SelectionStart);
         }
 
@@ -43,6 +45,14 @@ namespace IvyTemplate
         {
             base.OnEnter(e);
             model.Select(this);
+        }
+
+        /// <summary>A click on the document's tab shows it; Mono raises no Enter for that click.</summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible)
+                model.Select(this);
         }
     }
 }

@@ -383,7 +383,7 @@ namespace IvyTemplate
                 // Text is extracted from a copy filtered to the current page. The live parser's
                 // filter is then cleared and its history replaced by the copy's, so the extraction
                 // step is recorded.
-                PdfParser np = parser.FilterCurrentPage();
+                PdfParser np = parser.Clone().FilterCurrentPage();
                 string extr;
                 // When every input matches the designer defaults, the parameterless overload is
                 // used.
