@@ -19,7 +19,9 @@ namespace IvyTemplate
     /// <summary>
     /// What the editor's panes share: the template library and its file, the open documents with
     /// their parsers, and the current preview, parser and token. Opening a document reads it and
-    /// makes its parser (which checks the licence); Show hands a parser to a new preview.
+    /// makes its parser (which checks the licence); Show hands a parser to a new preview. A
+    /// preview that is shown, as by a click on its tab, becomes current (Mono raises no Enter for
+    /// that click).
     /// </summary>
     public class EditorModel : INotifyPropertyChanged
     {
@@ -124,6 +126,7 @@ namespace IvyTemplate
         {
             var panel = new PreviewPanel(this, pdfParser, filename, nextID++);
             previewPanels.Add(panel);
+            panel.VisibleChanged += (s, e) => { if (panel.Visible) Select(panel); };
             DocumentAdded?.Invoke(panel);
             Select(panel);
             return panel;
@@ -132,6 +135,7 @@ namespace IvyTemplate
         public PreviewPanelDs Show(DataSetParser dataSetParser, string filename)
         {
             var panel = new PreviewPanelDs(this, dataSetParser, filename);
+            panel.VisibleChanged += (s, e) => { if (panel.Visible) Select(panel); };
             DocumentAddedDs?.Invoke(panel);
             Select(panel);
             return panel;
@@ -140,6 +144,7 @@ namespace IvyTemplate
         public PreviewPanelString Show(string text, string filename)
         {
             var panel = new PreviewPanelString(this, text, filename);
+            panel.VisibleChanged += (s, e) => { if (panel.Visible) Select(panel); };
             DocumentAddedS?.Invoke(panel);
             Select(panel);
             return panel;

@@ -284,14 +284,6 @@ namespace IvyTemplate
             model.Select(this);
         }
 
-        /// <summary>A click on the document's tab shows it; Mono raises no Enter for that click.</summary>
-        protected override void OnVisibleChanged(EventArgs e)
-        {
-            base.OnVisibleChanged(e);
-            if (Visible)
-                model.Select(this);
-        }
-
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             model.Close(this);

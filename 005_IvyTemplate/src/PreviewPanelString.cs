@@ -46,13 +46,5 @@ namespace IvyTemplate
             base.OnEnter(e);
             model.Select(this);
         }
-
-        /// <summary>A click on the document's tab shows it; Mono raises no Enter for that click.</summary>
-        protected override void OnVisibleChanged(EventArgs e)
-        {
-            base.OnVisibleChanged(e);
-            if (Visible)
-                model.Select(this);
-        }
     }
 }
