@@ -36,6 +36,39 @@ namespace IvyTests
             DataTable grid = p.Grid();
             Assert.Equal("Field1", grid.Columns[0].ColumnName);
             Assert.Equal(new object[] { "Item", "Qty", "Price" }, grid.Rows[0].ItemArray);
+            Assert.Equal(0, TestDocuments.InvoiceParser().Find("Thank you").Table().Rows.Count);
+        }
+
+        [Fact]
+        public void PositionModeKeepsCellsLeftOfAndPastTheHeader()
+        {
+            var options = new PdfTableOptions() { Version1Compatible = true };
+            PdfParser left = TestDocuments.Page(("Qty", 200, 600), ("Price", 300, 600), ("Apple", 72, 580), ("2", 200, 580), ("1.50", 300, 580));
+            Assert.Equal(new object[] { "Apple", "2", "1.50" }, left.Find("Qty").Table(options).Rows[0].ItemArray);
+
+            PdfParser between = TestDocuments.Page(("Item", 72, 600), ("Qty", 200, 600), ("Price", 300, 600), ("Apple", 72, 580), ("x", 150, 580), ("2", 200, 580), ("1.50", 300, 580));
+            Assert.Equal("1.50", between.Find("Item").Table(options).Rows[0]["Price"]);
+        }
+
+        [Fact]
+        public void BordersKeepAColumnFilledOnlyInALaterRow()
+        {
+            PdfParser p = TestDocuments.Page(("Item", 72, 600), ("Qty", 200, 600), ("Apple", 72, 580), ("2", 200, 580), ("note", 300, 565));
+
+            DataTable table = p.Find("Item").Table(new PdfTableOptions() { ColumnBorders = new double[] { 60, 150, 250, 350 } });
+            Assert.Equal(3, table.Columns.Count);
+            Assert.Equal("note", table.Rows[1][2]);
+        }
+
+        [Fact]
+        public void AHeaderOfTwoLinesSpansBothTokens()
+        {
+            PdfParser p = TestDocuments.Page(("Item", 72, 600), ("Unit", 310, 600), ("Price", 300, 590), ("Apple", 72, 570), ("1.50", 300, 570));
+
+            DataTable grid = p.Find("Item").Grid(new PdfTableOptions() { TableCellType = TableCellType.Token });
+            Token header = (Token)grid.Rows[0][1];
+            Assert.Equal("Unit Price", header.Text);
+            Assert.Equal(300, header.X, 0);
         }
 
         [Fact]
@@ -48,17 +81,26 @@ namespace IvyTests
             Assert.DoesNotContain("Terms", compact);
             Assert.Matches("Total: {5,}123.45", p.ExtractText(TextPosition.GeometricSpaced, true, false, 5));
             Assert.StartsWith("Invoice Summary", p.ExtractText(TextPosition.TokenOrder, true, true, 5));
-            Assert.Contains("\r\n\r\n", p.ExtractText(TextPosition.GeometricCompact, false, true, 5));
+            string withBlanks = p.ExtractText(TextPosition.GeometricCompact, false, true, 5);
+            Assert.StartsWith("Invoice Summary\r\n", withBlanks);
+            Assert.Contains("Pear 5 0.75\r\n\r\nThank you", withBlanks);
+            Assert.Contains("Thank you", p.ExtractText(TextPosition.GeometricCompact, true, true, 0.25));
+            // Each page's lines are indented from the page's left edge alike.
+            Assert.Matches("\r\n {9}Thank you\r\n {9}Terms\r\n {9}Payment due", p.FilterClear().ExtractText(TextPosition.GeometricSpaced, true, false, 5));
         }
 
         [Fact]
         public void FiltersByWindowOffsetAndPageAndClears()
         {
-            PdfParser p = TestDocuments.InvoiceParser();
+            IvyDocument doc = TestDocuments.Invoice();
+            // A rule from above-left of the window that enters it through its left edge.
+            doc.Lines.Add(new LineF() { Page = 1, X1 = 0, Y1 = 0, X2 = 120, Y2 = 150 });
+            PdfParser p = new PdfParser() { IvyDocument = doc };
             int all = p.Tokens.Count;
 
             p.Find("Total").FilterWindow(60, 70, 400, 115);
             Assert.Equal(new[] { "Total:", "123.45", "Date:", "03/04/2024" }, p.Tokens.Select(t => t.Text));
+            Assert.Equal(new[] { 120.0 }, p.Lines.Select(l => l.X2));
             Assert.Equal("Total:", p.Token.Text);
             p.FilterClear().Find("Item").FilterCOffset(5, 5, 200, 20);
             Assert.Equal(new[] { "Item", "Qty" }, p.Tokens.Select(t => t.Text));

@@ -104,6 +104,71 @@ namespace IvyTests
             Assert.Equal(3, grid.Rows.Count);
         }
 
+        static DataSetParser OneSheet(params string[][] rows)
+        {
+            var ds = new DataSet();
+            DataTable sheet = ds.Tables.Add("Sheet");
+            foreach (string _ in rows[0])
+                sheet.Columns.Add();
+            foreach (string[] row in rows)
+                sheet.Rows.Add(row);
+            return new DataSetParser() { DataSet = ds };
+        }
+
+        [Fact]
+        public void BelowAndAboveFindTextInTheLastColumn()
+        {
+            DataSetParser p = OneSheet(new[] { "", "Top" }, new[] { "Start", "" }, new[] { "", "Bottom" });
+
+            p.Reset().Down();
+            Assert.Equal("Bottom", p.Below().Text);
+            Assert.Equal("Top", p.Reset().Down().Above().Text);
+        }
+
+        [Fact]
+        public void GridCountsEmptyColumnsOnEachSideApart()
+        {
+            // Two empty columns left of the start are past the limit of one, while the data on the
+            // right goes on: the table must not reach "Other".
+            DataSetParser p = OneSheet(new[] { "Other", "", "", "A", "B", "C", "D" });
+            p.Reset().Find("A");
+
+            DataTable grid = p.Grid(true, false, true, false, 1, 0);
+            Assert.Equal(new object[] { "A", "B", "C", "D" }, grid.Rows[0].ItemArray);
+        }
+
+        [Fact]
+        public void TableHelpersLeaveOutMissingColumnsAndRollUpTokens()
+        {
+            var dt = new DataTable();
+            dt.Columns.Add("Qty");
+            dt.Columns.Add("Name", typeof(Token));
+            dt.Rows.Add("", new Token() { Text = "Total" });
+            dt.Rows.Add("5", new Token() { Text = "due" });
+
+            Assert.Equal(new[] { "Qty" }, dt.SelectColumns(true, 0, 7).Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal("5", dt.SelectColumns(true, "Missing", "Qty").Rows[1][0]);
+            DataTable rolled = dt.Rollup(false, 0);
+            Assert.Equal("Total due", rolled.Rows[0]["Name"].ToString());
+        }
+
+        [Fact]
+        public void SumGroupAndTextBetweenOnEmptyMatchesAndDates()
+        {
+            var dt = new DataTable();
+            dt.Columns.Add("Day", typeof(DateTime));
+            dt.Columns.Add("Qty", typeof(double));
+            var day = new DateTime(2024, 12, 25, 10, 30, 15, 250);
+            dt.Rows.Add(day, 2.0);
+            dt.Rows.Add(day, 3.0);
+
+            Assert.Equal(0, dt.GetSum("Qty", "Qty > 10"));
+            DataTable grouped = dt.GroupBy(new[] { dt.Columns["Day"] }, new[] { "Sum(Qty)" }, new[] { "Total" }, new[] { typeof(double) });
+            Assert.Equal(5.0, grouped.Rows[0]["Total"]);
+            Assert.Equal("", "Total: 5 USD".TextBetween("Amount:", "USD"));
+            Assert.Equal(" 5 ", "Total: 5 USD".TextBetween("Total:", "USD"));
+        }
+
         [Fact]
         public void FailedFindThrowsWithSequenceNameAndKeepsCursor()
         {

@@ -60,6 +60,17 @@ namespace IvyTests
             return builder.Build();
         }
 
+        /// <summary>A letter page of 12pt words, each at its PDF point (from the bottom left).</summary>
+        public static PdfParser Page(params (string Text, double X, double Y)[] words)
+        {
+            var builder = new PdfDocumentBuilder();
+            var font = builder.AddStandard14Font(Standard14Font.Helvetica);
+            var page = builder.AddPage(612, 792);
+            foreach (var w in words)
+                page.AddText(w.Text, 12, new PdfPoint(w.X, w.Y), font);
+            return new PdfParser() { IvyDocument = IvyDocumentReader.ReadPdf(builder.Build()) };
+        }
+
         public static IvyDocument Invoice()
         {
             return IvyDocumentReader.ReadPdf(InvoicePdf());

@@ -337,23 +337,24 @@ namespace SytaNix
         {
             long N1 = S1.Length;
             long N2 = S2.Length;
-            long[,] M = new long[N1, N2];
-            for (int i = 0; i < N1; i++)
+            // M[i, j] is the distance between the first i characters of S1 and the first j of S2.
+            long[,] M = new long[N1 + 1, N2 + 1];
+            for (int i = 0; i <= N1; i++)
             {
                 M[i, 0] = i;
             }
-            for (int i = 0; i < N2; i++)
+            for (int i = 0; i <= N2; i++)
             {
                 M[0, i] = i;
             }
 
             long temp, S12, S21, S11;
 
-            for (int j = 1; j < N2; j++)
+            for (int j = 1; j <= N2; j++)
             {
-                for (int i = 1; i < N1; i++)
+                for (int i = 1; i <= N1; i++)
                 {
-                    temp = Math.Abs(S1.Substring(i, 1).CompareTo(S2.Substring(j, 1)));
+                    temp = Math.Abs(S1.Substring(i - 1, 1).CompareTo(S2.Substring(j - 1, 1)));
                     S12 = M[i - 1, j] + 1;
                     S21 = M[i, j - 1] + 1;
                     S11 = M[i - 1, j - 1] + temp;
@@ -374,7 +375,7 @@ namespace SytaNix
                 }
             }
 
-            return M[N1 - 1, N2 - 1];
+            return M[N1, N2];
         }
     }
 }

@@ -489,12 +489,13 @@ namespace SytaNix
             {
                 Y++;
                 X = 0;
-                while (X < DataSet.Tables[Sheet].Columns.Count - 1)
+                while (X < DataSet.Tables[Sheet].Columns.Count)
                 {
                     if (!String.IsNullOrWhiteSpace(this.Text))
                         return this;
                     X++;
                 }
+                X--;
             }
             return throwException("Cannot find data below");
         }
@@ -509,12 +510,13 @@ namespace SytaNix
             {
                 Y--;
                 X = 0;
-                while (X < DataSet.Tables[Sheet].Columns.Count - 1)
+                while (X < DataSet.Tables[Sheet].Columns.Count)
                 {
                     if (!String.IsNullOrWhiteSpace(this.Text))
                         return this;
                     X++;
                 }
+                X--;
             }
             return throwException("Cannot find data above");
         }
@@ -654,7 +656,7 @@ namespace SytaNix
         {
             int x1 = X, y1, x2 = X;
             y1 = Y;
-            int y2 = Y, cec = 0, rec = 0;
+            int y2 = Y, cec = 0, rec = 0, lec = 0, uec = 0;
             bool lb, rb, ub, db, rx, ry, lx, ly;
             do
             {
@@ -707,10 +709,10 @@ namespace SytaNix
                 {
                     if (isEmptyColumn(x2, y1, y2))
                     {
-                        // cec is one counter for both the right and the left column, and rec for
-                        // both rows. A non-empty line on either side resets it. Example with limit
-                        // 1: the first empty column on the right sets cec to 1 and is kept. The
-                        // second sets it to 2 and is taken back.
+                        // Each side counts its own empty lines in a row: cec right, lec left, rec
+                        // down and uec up. A non-empty line on that side resets its counter.
+                        // Example with limit 1: the first empty column on the right sets cec to 1
+                        // and is kept. The second sets it to 2 and is taken back.
                         cec++;
                         if (cec > emptyColumnLimit)
                         {
@@ -739,29 +741,29 @@ namespace SytaNix
                 {
                     if (isEmptyColumn(x1, y1, y2))
                     {
-                        cec++;
-                        if (cec > emptyColumnLimit)
+                        lec++;
+                        if (lec > emptyColumnLimit)
                         {
                             x1++;
                             lx = true;
                         }
                     }
                     else
-                        cec = 0;
+                        lec = 0;
                 }
                 if (!ub)
                 {
                     if (isEmptyRow(y1, x1, x2))
                     {
-                        rec++;
-                        if (rec > emptyRowsLimit)
+                        uec++;
+                        if (uec > emptyRowsLimit)
                         {
                             y1++;
                             ly = true;
                         }
                     }
                     else
-                        rec = 0;
+                        uec = 0;
                 }
             } while (!(rb || rx) || !(db || ry) || !(lb || lx) || !(ub || ly));
 
@@ -770,16 +772,16 @@ namespace SytaNix
             // table. With a limit of 0 the loop has already dropped every empty edge line.
             if (emptyColumnLimit > 0)
             {
-                for (; isEmptyColumn(x2, y1, y2); x2--)
+                for (; x2 > x1 && isEmptyColumn(x2, y1, y2); x2--)
                 { }
-                for (; isEmptyColumn(x1, y1, y2); x1++)
+                for (; x1 < x2 && isEmptyColumn(x1, y1, y2); x1++)
                 { }
             }
             if (emptyRowsLimit > 0)
             {
-                for (; isEmptyRow(y2, x1, x2); y2--)
+                for (; y2 > y1 && isEmptyRow(y2, x1, x2); y2--)
                 { }
-                for (; isEmptyRow(y1, x1, x2); y1++)
+                for (; y1 < y2 && isEmptyRow(y1, x1, x2); y1++)
                 { }
             }
 

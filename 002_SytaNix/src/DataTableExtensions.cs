@@ -181,6 +181,8 @@ namespace SytaNix
                 table.BeginLoadData();
                 foreach( DataRow parentrow in ds.Tables[ 0 ].Rows )
                 {
+                    if( parentrow.RowState == DataRowState.Deleted )
+                        continue;
                     object[] parentarray = parentrow.ItemArray;
                     DataRow[] childrows = parentrow.GetChildRows( relation );
                     if( childrows != null && childrows.Length > 0 )
@@ -279,6 +281,8 @@ namespace SytaNix
                 table.BeginLoadData();
                 foreach( DataRow parentrow in ds.Tables[ 0 ].Rows )
                 {
+                    if( parentrow.RowState == DataRowState.Deleted )
+                        continue;
                     object[] parentarray = parentrow.ItemArray;
                     DataRow[] childrows = parentrow.GetChildRows( relation );
                     if( childrows != null && childrows.Length > 0 )
@@ -307,6 +311,8 @@ namespace SytaNix
                 // a row of Second.
                 foreach( DataRow parentrow in ds.Tables[ 1 ].Rows )
                 {
+                    if( parentrow.RowState == DataRowState.Deleted )
+                        continue;
                     if( parentrow.RowError != "found" )
                     {
                         parentrow.RowError = "";
@@ -380,13 +386,13 @@ namespace SytaNix
                     var value = row[ columnname ];
                     // The filter uses DataColumn expression syntax. Strings are quoted with
                     // apostrophes doubled, nulls become "is null", and dates go between # marks
-                    // using the current culture's long date and long time forms.
+                    // in the invariant form that the expression parser reads, to the tick.
                     if( value is string )
                         filter = filter + columnname + "='" + value.ToString().Replace( "'", "''" ) + "' AND ";
                     else if( value == DBNull.Value )
                         filter = filter + columnname + " is null AND ";
                     else if( value is DateTime )
-                        filter = filter + columnname + "=#" + ( (DateTime)value ).ToLongDateString() + " " + ( (DateTime)value ).ToLongTimeString() + "# AND ";
+                        filter = filter + columnname + "=#" + ( (DateTime)value ).ToString( "MM/dd/yyyy HH:mm:ss.fffffff", CultureInfo.InvariantCulture ) + "# AND ";
                     else
                         filter = filter + columnname + "=" + value.ToString() + " AND ";
                 }
@@ -635,9 +641,9 @@ namespace SytaNix
             for( var i = 0; i < dt.Rows.Count; i++ )
             {
                 var row = ret.NewRow();
-                for( var j = 0; j < indexes.Length; j++ )
+                for( var j = 0; j < ret.Columns.Count; j++ )
                 {
-                    row[ j ] = dt.Rows[ i ][ indexes[ j ] ];
+                    row[ j ] = dt.Rows[ i ][ ret.Columns[ j ].ColumnName ];
                 }
                 ret.LoadDataRow( row.ItemArray, true );
             }
@@ -671,9 +677,9 @@ namespace SytaNix
             for( var i = 0; i < dt.Rows.Count; i++ )
             {
                 var row = ret.NewRow();
-                for( var j = 0; j < names.Length; j++ )
+                for( var j = 0; j < ret.Columns.Count; j++ )
                 {
-                    row[ j ] = dt.Rows[ i ][ names[ j ] ];
+                    row[ j ] = dt.Rows[ i ][ ret.Columns[ j ].ColumnName ];
                 }
                 ret.LoadDataRow( row.ItemArray, true );
             }
@@ -923,7 +929,9 @@ namespace SytaNix
 
         public static double GetSum( this DataTable dt, string colNameToSum, string whereClause )
         {
-            return Convert.ToDouble( dt.Compute( "SUM(" + colNameToSum + ")", whereClause ) );
+            // SUM over no rows, or over nulls only, is DBNull, which counts as 0.
+            var sum = dt.Compute( "SUM(" + colNameToSum + ")", whereClause );
+            return sum == DBNull.Value ? 0 : Convert.ToDouble( sum );
         }
 
         //Create a formated string that can be processed by a Sql Server
@@ -1056,7 +1064,13 @@ namespace SytaNix
                                     if( ret.Rows[ ret.Rows.Count - 1 ][ col_i ] is System.DBNull )
                                         ret.Rows[ ret.Rows.Count - 1 ][ col_i ] = dt.Rows[ row_i ][ col_i ];
                                     else
-                                        ( (Token)ret.Rows[ ret.Rows.Count - 1 ][ col_i ] ).Text = ret.Rows[ ret.Rows.Count - 1 ][ col_i ].ToString().Trim() + " " + dt.Rows[ row_i ][ col_i ].ToString().Trim();
+                                    {
+                                        // The merged text goes into a copy, so the tokens of dt
+                                        // keep their own.
+                                        var merged = ( (Token)ret.Rows[ ret.Rows.Count - 1 ][ col_i ] ).Copy();
+                                        merged.Text = ret.Rows[ ret.Rows.Count - 1 ][ col_i ].ToString().Trim() + " " + dt.Rows[ row_i ][ col_i ].ToString().Trim();
+                                        ret.Rows[ ret.Rows.Count - 1 ][ col_i ] = merged;
+                                    }
                                 }
                             }
                         }
@@ -1095,7 +1109,11 @@ namespace SytaNix
                                     if( ret.Rows[ ret.Rows.Count - 1 ][ col_i ] is System.DBNull )
                                         ret.Rows[ ret.Rows.Count - 1 ][ col_i ] = dt.Rows[ row_i ][ col_i ];
                                     else
-                                        ( (Token)ret.Rows[ ret.Rows.Count - 1 ][ col_i ] ).Text = ret.Rows[ ret.Rows.Count - 1 ][ col_i ].ToString().Trim() + " " + dt.Rows[ row_i ][ col_i ].ToString().Trim();
+                                    {
+                                        var merged = ( (Token)ret.Rows[ ret.Rows.Count - 1 ][ col_i ] ).Copy();
+                                        merged.Text = dt.Rows[ row_i ][ col_i ].ToString().Trim() + " " + ret.Rows[ ret.Rows.Count - 1 ][ col_i ].ToString().Trim();
+                                        ret.Rows[ ret.Rows.Count - 1 ][ col_i ] = merged;
+                                    }
                                 }
 
                             }
@@ -1847,6 +1865,12 @@ namespace SytaNix
                         }
                     }
                     int length = pos + matchFrom.Length;
+                    if( length2 < 0 )
+                    {
+                        // A start marker with no end marker after it gives an empty entry.
+                        result[ i ] = "";
+                        continue;
+                    }
                     string resu = html.Substring( length, length2 - length );
                     if( includeTags )
                         result[ i ] = matchFrom + resu.Trim() + matchTo;
@@ -1871,10 +1895,11 @@ namespace SytaNix
                 // Only the first start marker and the first end marker after it are used. There is
                 // no nesting, and the result is not trimmed. For example, "Total: 5 USD" with
                 // "Total:" and "USD" gives " 5 ".
-                Int32 length = stText.IndexOf( matchFrom, StringComparison.OrdinalIgnoreCase ) + matchFrom.Length;
+                Int32 start = stText.IndexOf( matchFrom, StringComparison.OrdinalIgnoreCase );
+                Int32 length = start + matchFrom.Length;
                 Int32 length1 = stText.IndexOf( matchTo, length, StringComparison.OrdinalIgnoreCase );
                 // Empty text between the markers also gives "".
-                if( length <= 0 || length1 <= 0 || length1 <= length )
+                if( start < 0 || length <= 0 || length1 <= 0 || length1 <= length )
                     return "";
                 return stText.Substring( length, length1 - length );
             }

@@ -44,17 +44,15 @@ namespace SytaNix
     public Bitmap Bitmap
     {
       // Decoded once from ImageBytes and cached. Undecodable or missing bytes give a 1x1 bitmap
-      // instead of an exception.
+      // instead of an exception. The stream stays open, since GDI+ reads it for the bitmap's
+      // whole life.
       get
       {
         if (_bitmap == null)
         {
           try
           {
-            using (var ms = new MemoryStream(ImageBytes))
-            {
-              _bitmap = new Bitmap(ms);
-            }
+            _bitmap = new Bitmap(new MemoryStream(ImageBytes));
           }
           catch (Exception)
           {
@@ -88,7 +86,7 @@ namespace SytaNix
       {
         using (var img = Tesseract.PixConverter.ToPix(newBitmap))
         {
-          var img2 = img.ConvertRGBToGray();
+          using var img2 = img.ConvertRGBToGray();
           Bitmap = Tesseract.PixConverter.ToBitmap(img2);
           using (var page = engine.Process(img2, Tesseract.PageSegMode.SparseTextOsd))
           {
@@ -151,6 +149,8 @@ namespace SytaNix
           }
         }
       }
+      // The grayscale bitmap has replaced it.
+      newBitmap.Dispose();
       return ocr;
     }
 

@@ -177,7 +177,8 @@ namespace SytaNix
             code1 = computeCode(x, y);
             if (code1 == 0)
                 return true;
-            return false;
+            // The first crossing lies outside, so the rest of the segment from there is tested.
+            return Inside(new LineF() { X1 = x, Y1 = y, X2 = x2, Y2 = y2 });
         }
     }
 }

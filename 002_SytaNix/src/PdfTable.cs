@@ -623,7 +623,8 @@ namespace SytaNix
                         //check if column has any matching cell
                         for (int j = 0; j < TableRows.Count; j++)
                         {
-                            for (int k = 0; k < RowsCellCount[j]; k++)
+                            // In border mode the slot is the column, so every slot is looked at.
+                            for (int k = 0; k < TableRows[j].Length; k++)
                             {
                                 if (TableRows[j][k] != null)
                                 {
@@ -652,7 +653,8 @@ namespace SytaNix
 
             // Position mode only. A token left of the first header token or right of the last
             // becomes a new column; existing indexes from its slot on shift up, and the cells are
-            // rebuilt recursively. Other unmatched tokens take the column of their slot index,
+            // rebuilt recursively, which also records the page and follows later pages, so this
+            // call ends there. Other unmatched tokens take the column of their slot index,
             // clamped to the last column.
             if (TableOptions.IncludeUnmatchedCells && TableOptions.ColumnBorders == null)
             {
@@ -674,6 +676,7 @@ namespace SytaNix
                                 }
                                 Array.Sort(Header, new TableColumnComparer());
                                 BuildTableCells();
+                                return;
                             }
                             else
                             {
@@ -713,7 +716,7 @@ namespace SytaNix
                 }
                 int maxIndex = hRightI + 1;
 
-                for (int i = 0; i < TableRows[row - 1].Length; i++)
+                for (int i = 0; row > 0 && i < TableRows[row - 1].Length; i++)
                 {
                     if (TableRows[row - 1][i] != null)
                     {
@@ -808,7 +811,7 @@ namespace SytaNix
                 // A token at X=10.4 with width 5.3 marks positions 10 through 15.
                 int iStart = (int)Math.Round(t.X);
                 int iEnd = (int)Math.Round(t.X + t.Width);
-                for (int j = iStart; j < iEnd; j += 1)
+                for (int j = Math.Max(0, iStart); j < iEnd && j < xCounts.Length; j += 1)
                 {
                     xCounts[j] = xCounts[j] + 1;
                 }
@@ -887,11 +890,16 @@ namespace SytaNix
                         // A dip is dropped when it lies within 20 percent of either neighbouring
                         // peak. Peaks of 10 and 8 with a dip of 7 give 0.125 against 8, so that
                         // dip goes. Dips of level 0, which are gaps with no text, are always kept.
+                        // The two peaks then merge into the higher one, and the dip that moves
+                        // into slot i is tested next.
                         if ((maxVals[i] - zeroLines[i]) / maxVals[i] < 0.2
                             || (maxVals[i + 1] - zeroLines[i]) / maxVals[i + 1] < 0.2)
                         {
                             maxAreas.RemoveAt(i);
                             zeroLines.RemoveAt(i);
+                            maxVals[i] = Math.Max(maxVals[i], maxVals[i + 1]);
+                            maxVals.RemoveAt(i + 1);
+                            i--;
                             somethingChanged = true;
                         }
                     }
@@ -958,7 +966,8 @@ namespace SytaNix
                         }
                     }
                 }
-                for (int j = 0; j < Header.Length; ++j)
+                // Position mode fills slots past the header's length too, so all slots are read.
+                for (int j = 0; j < TableRows[i].Length; ++j)
                 {
                     if (RowBorders == null || RowBorders.Length == 0)
                     {
@@ -990,7 +999,8 @@ namespace SytaNix
                     rowBorderIndex++;
                 }
             }
-            _RowCount = r + 1;
+            // Without row borders r is already the row count.
+            _RowCount = Math.Min(r + 1, TableRows.Count);
             // In row border mode r is the last row used, so unused trailing rows are trimmed. Ten
             // lines merged into rows 0 to 3 give four rows.
             if (r < dataTokens.GetLength(0))

@@ -19,9 +19,12 @@ namespace SytaNix
 		
 			int i;
 			int page_height = 1000;
+			// One slot for every LinePixelDeviation of the clamped Y, so a deviation below 1
+			// needs more slots than pixels.
+			int slots = (int)(page_height / LinePixelDeviation) + 1;
 			StringBuilder result = new StringBuilder();
-			StringBuilder[] lines = new StringBuilder[page_height];
-			float[] old_pos = new float[page_height];
+			StringBuilder[] lines = new StringBuilder[slots];
+			float[] old_pos = new float[slots];
 			StringBuilder sb;
 
 			for (var p = 0; p < tokens.Count; p++)
@@ -32,14 +35,15 @@ namespace SytaNix
 				{
 					sb = new StringBuilder();
 
-					i = (int)(792 / LinePixelDeviation);
-					for (var y = 0; y < page_height; y++)
+					// Blank lines stand for the gap down from the page top or the line above.
+					i = 0;
+					for (var y = 0; y < slots; y++)
 					{
 						if (lines[y] != null)
 						{
 							if (!RemoveBlankLines)
 							{
-								for (var n = 0; n < (i - y) / 16; n++)
+								for (var n = 0; n < (y - i) / 16; n++)
 								{
 									sb.Append("\r\n");
 								}
@@ -51,6 +55,8 @@ namespace SytaNix
 								sb.Append(lines[y]);
 							sb.Append("\r\n");
 							lines[y] = null;
+							// The next page's lines start with no token before them.
+							old_pos[y] = 0;
 						}
 					}
 
@@ -92,14 +98,14 @@ namespace SytaNix
 			// The last page never sees a page change, so it is flushed here.
 			sb = new StringBuilder();
 
-			i = (int)(792 / LinePixelDeviation);
-			for (var u = 0; u < page_height; u++)
+			i = 0;
+			for (var u = 0; u < slots; u++)
 			{
 				if (lines[u] != null)
 				{
 					if (!RemoveBlankLines)
 					{
-						for (var q = 0; q < (i - u) / 16; q++)
+						for (var q = 0; q < (u - i) / 16; q++)
 						{
 							sb.Append("\r\n");
 						}

@@ -13,7 +13,6 @@ namespace SytaNix
     /// </summary>
     [MessagePack.MessagePackObject(false)]
     [ProtoContract]
-    [ProtoInclude(1, typeof(IvyColor))]
     public class Token
 	{
 	    [MessagePack.Key(1)]

@@ -137,7 +137,7 @@ namespace SytaNix
 				t3.Y = t1.Y;
 			else
 				t3.Y = t2.Y;
-			t3.Height = Math.Max(t1.Height, t2.Height);
+			t3.Height = Math.Max(t1.Y + t1.Height, t2.Y + t2.Height) - t3.Y;
 			t3.Bold = t1.Bold;
 			t3.Font = t1.Font;
 			t3.Italic = t1.Italic;
@@ -151,18 +151,17 @@ namespace SytaNix
 		public static Token combine(Token t1, Token t2, string character)
 		{
 			Token t3 = new Token();
-			// Text and X follow reading order, top first and then left.
+			// Text follows reading order, top first and then left; X and Width span both.
 			if (t1.Y < t2.Y || (t1.Y == t2.Y && t1.X < t2.X))
 			{
 				t3.Text = t1.Text + character + t2.Text;
-				t3.X = t1.X;
 			}
 			else
 			{
 				t3.Text = t2.Text + character + t1.Text;
-				t3.X = t2.X;
 			}
-			t3.Width = Math.Max(t1.X + t1.Width, t2.X + t2.Width) - Math.Min(t1.X, t2.X);
+			t3.X = Math.Min(t1.X, t2.X);
+			t3.Width = Math.Max(t1.X + t1.Width, t2.X + t2.Width) - t3.X;
 			if (t1.Y < t2.Y)
 				t3.Y = t1.Y;
 			else
@@ -197,8 +196,8 @@ namespace SytaNix
 			beg = end = -1;
 			var len = text.Length;
 			int k = 0;
-			// The bound means a run that reaches the end of the text is longer than minLen.
-			for (var i = 0; i < len - minLen; i++)
+			// A run that reaches the end of the text is found when it is at least minLen long.
+			for (var i = 0; i < len && i + minLen <= len; i++)
 			{
 				if (TextIn(text[i], chars))
 				{
@@ -309,7 +308,7 @@ namespace SytaNix
 			List<Token> a = new List<Token>();
 			int p1 = 0, p2 = 0;
 
-			for (int page = 1; page <= tokens[tokens.Length-1].Page; page++)
+			for (int page = 1; tokens.Length > 0 && page <= tokens[tokens.Length-1].Page; page++)
 			{
 				p1 = p2;
 				for (p2=p1; p2 < tokens.Length && tokens[p2].Page == page ; p2++);
@@ -346,7 +345,7 @@ namespace SytaNix
 			List<Token> a = new List<Token>();
 			int p1 = 0, p2 = 0;
 
-			for (int page = 1; page <= tokens[tokens.Count-1].Page; page++)
+			for (int page = 1; tokens.Count > 0 && page <= tokens[tokens.Count-1].Page; page++)
 			{
 				p1 = p2;
 				for (p2 = p1; p2 < tokens.Count && tokens[p2].Page == page; p2++) ;
@@ -388,7 +387,7 @@ namespace SytaNix
 			List<Token> a = new List<Token>();
 			int p1 = 0, p2 = 0;
 
-			for (int page = 1; page <= tokens[tokens.Count-1].Page; page++)
+			for (int page = 1; tokens.Count > 0 && page <= tokens[tokens.Count-1].Page; page++)
 			{
 				p1 = p2;
 				for (p2 = p1; p2 < tokens.Count && tokens[p2].Page == page; p2++) ;
