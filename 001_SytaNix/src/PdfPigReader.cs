@@ -33,7 +33,7 @@ namespace SytaNix
                 pdfigParsingOptions.Password = pdfReadOptions.Password;
             }
 
-            var doc = UglyToad.PdfPig.PdfDocument.Open(document, pdfigParsingOptions);
+            using var doc = UglyToad.PdfPig.PdfDocument.Open(document, pdfigParsingOptions);
 
             return (ReadPdf(doc, pdfReadOptions));
         }
@@ -46,7 +46,7 @@ namespace SytaNix
             {
                 pdfigParsingOptions.Password = pdfReadOptions.Password;
             }
-            var doc = UglyToad.PdfPig.PdfDocument.Open(document, pdfigParsingOptions);
+            using var doc = UglyToad.PdfPig.PdfDocument.Open(document, pdfigParsingOptions);
 
             return (ReadPdf(doc, pdfReadOptions));
         }
@@ -489,10 +489,9 @@ namespace SytaNix
                         }
                         try
                         {
-                            using (var ms = new MemoryStream(bytes))
-                            {
-                                bmp = new Bitmap(ms);
-                            }
+                            // The stream stays open until Save below, since GDI+ reads it for
+                            // the bitmap's whole life.
+                            bmp = new Bitmap(new MemoryStream(bytes));
                         }
                         catch (Exception e)
                         {
@@ -584,6 +583,10 @@ namespace SytaNix
                         catch (Exception)
                         {
                             throw;
+                        }
+                        finally
+                        {
+                            bmp?.Dispose();
                         }
                     }
                 }
