@@ -36,6 +36,11 @@ namespace IvyTests
             Assert.Equal(123.45, results[1].Result);
             Assert.Equal("Double", results[1].DataType);
             Assert.True(results.All(r => r.Valid));
+
+            TemplateLibrary tl = TemplateLibrary.LoadTemplateLibrary(ExampleLibrary);
+            tl.Templates[0].Fields.Add(new Field() { Name = "Argument", Code = "args[0]" });
+            Assert.True(tl.RunTemplate("Document", TestDocuments.InvoiceParser(), out results, new object[] { 7 }));
+            Assert.Equal("7", results.Single(r => r.FieldName == "Argument").Result);
         }
 
         [Fact]

@@ -73,7 +73,7 @@ namespace IvyTemplateLib
             set
             {
                 _CustomCode = value;
-                NotifyPropertyChanged("ExtraCode");
+                NotifyPropertyChanged("CustomCode");
             }
         }
 

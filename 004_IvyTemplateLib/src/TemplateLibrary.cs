@@ -292,7 +292,7 @@ namespace IvyTemplateLib
                     sb.AppendLine();
 
                     // Add test case if required
-                    var fieldTest = RemoveComments(field.UnitTest ?? "", false, false).Replace("\r\n", " ").Trim().Replace("value", field.Name);
+                    var fieldTest = RemoveComments(field.UnitTest ?? "", false, false).Replace("\r", " ").Replace("\n", " ").Trim().Replace("value", field.Name);
                     if(!string.IsNullOrEmpty(fieldTest))
                     {
                         if (!fieldTest.EndsWith(";"))
@@ -472,7 +472,8 @@ namespace IvyTemplateLib
                 fieldCollection = fieldsToRun;
             }
 
-            // Order by sortorder
+            // Order by sortorder, in a copy, so neither the template's list nor the caller's changes
+            fieldCollection = new List<Field>(fieldCollection);
             fieldCollection.Sort((a, b) => a.SortOrder.CompareTo(b.SortOrder));
 
             // Run it
@@ -614,7 +615,8 @@ namespace IvyTemplateLib
             }
 
             // Call
-            return RunTemplate(template, new object[]{filename,parser, arguments}, field, out result);
+            // The run takes its arguments as strings.
+            return RunTemplate(template, new object[]{filename,parser, arguments?.Select(a => a?.ToString()).ToArray()}, field, out result);
         }
 
 
@@ -669,7 +671,7 @@ namespace IvyTemplateLib
         public static void SaveExcel(List<FieldResult> result, string filename)
         {
             // Create Excel file from results
-            var wb = new XLWorkbook();
+            using var wb = new XLWorkbook();
 
             var ws = wb.Worksheets.Add("Results");
 
