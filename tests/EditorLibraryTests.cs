@@ -86,6 +86,28 @@ namespace IvyTests
         }
 
         [Fact]
+        public void AFailedOpenOrACancelledSaveKeepsTheLibrary()
+        {
+            Ui.WithEditor((main, model) =>
+            {
+                string invoice = Path.Combine(Examples, "Invoice.tl");
+                main.OpenLibrary(invoice);
+                Assert.ThrowsAny<Exception>(() => main.OpenLibrary(Ui.Temp("broken.tl", "not a library")));
+                Assert.Equal(invoice, model.Filename);
+                Assert.Equal("Invoice.tl - Ivy Template Editor", main.Text);
+
+                TemplateLibrary library = model.templateLibrary;
+                model.Filename = "noname.tl";
+                model.templateChanged = true;
+                Ui.AnswerMessageBox(DialogResult.Yes);
+                Ui.AnswerFileDialog("Cancel");
+                Ui.Click(main, "newLibraryToolStripMenuItem_Click");
+                Assert.Same(library, model.templateLibrary);
+                Assert.True(model.templateChanged);
+            });
+        }
+
+        [Fact]
         public void CtrlDraggingATemplateOntoTheLibraryCopiesItUnderANewId()
         {
             Ui.WithEditor((main, model) =>

@@ -365,14 +365,17 @@ namespace IvyTemplate
         {
         }
 
-        private void SaveLibrary()
+        /// <summary>
+        /// False when the file dialog is cancelled or the save fails.
+        /// </summary>
+        private bool SaveLibrary()
         {
             if (model.Filename == "noname.tl")
             {
                 DialogResult res = saveLibraryDialog.ShowDialog();
                 if (res != DialogResult.OK)
                 {
-                    return;
+                    return false;
                 }
                 model.Filename = saveLibraryDialog.FileName; ;
             }
@@ -382,14 +385,18 @@ namespace IvyTemplate
                 TemplateLibrary.SaveTemplateLibrary(model.templateLibrary, model.Filename);
                 this.Text = Path.GetFileName(model.Filename) + " - Ivy Template Editor";
                 templateChanged = false;
+                return true;
             }
-            catch (Exception ex) { MessageBox.Show(ex.Message); }
+            catch (Exception ex) { MessageBox.Show(ex.Message); return false; }
         }
 
 
         private void openLibraryToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            AskToSave();
+            if (!AskToSave())
+            {
+                return;
+            }
             if (model.Filename == "noname.tl")
             {
                 openLibraryDialog.FileName = "";
@@ -409,9 +416,10 @@ namespace IvyTemplate
         {
             try
             {
+                // Loaded first, so a file that fails to load leaves the open library's name.
+                model.templateLibrary = TemplateLibrary.LoadTemplateLibrary(filename);
                 model.Filename = filename;
                 this.Text = Path.GetFileName(filename) + " - Ivy Template Editor";
-                model.templateLibrary = TemplateLibrary.LoadTemplateLibrary(filename);
                 templateChanged = false;
             }
             catch (Exception ex)
@@ -468,7 +476,10 @@ namespace IvyTemplate
 
         private void newLibraryToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            AskToSave();
+            if (!AskToSave())
+            {
+                return;
+            }
             initTemplates();
             model.Filename = "noname.tl";
             this.Text = Path.GetFileName(model.Filename) + " - Ivy Template Editor";
@@ -477,18 +488,22 @@ namespace IvyTemplate
 
         private void frmMain_FormClosing(object sender, FormClosingEventArgs e)
         {
-            AskToSave();
+            e.Cancel = !AskToSave();
         }
 
-        private void AskToSave()
+        /// <summary>
+        /// False when the changes were to be saved and were not, so the caller stops.
+        /// </summary>
+        private bool AskToSave()
         {
             if (templateChanged)
             {
                 if (MessageBox.Show("Save Changes?", "Save", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
                 {
-                    SaveLibrary();
+                    return SaveLibrary();
                 }
             }
+            return true;
         }
 
 
@@ -505,7 +520,7 @@ namespace IvyTemplate
                 return;
             }
             const IvyDocument.IpbType saveType = IvyDocument.IpbType.Version2;
-            saveIpbDialog.FileName = model.previewPanel.FileName.Replace(".pdf", ".ipb");
+            saveIpbDialog.FileName = Path.ChangeExtension(model.previewPanel.FileName, ".ipb");
             saveIpbDialog.OverwritePrompt = Program.InteractiveMode;
             DialogResult res = saveIpbDialog.ShowDialog();
             if (res != DialogResult.OK)
@@ -541,9 +556,8 @@ namespace IvyTemplate
                     {
                         OpenTextFile(filename);
                     }
-                    if (filename.ToLower().EndsWith(".tl"))
+                    if (filename.ToLower().EndsWith(".tl") && AskToSave())
                     {
-                        AskToSave();
                         OpenLibrary(filename);
                     }
                 }

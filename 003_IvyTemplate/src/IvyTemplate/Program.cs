@@ -427,9 +427,9 @@ namespace IvyTemplate
                     else
                     {
                         inputFile = "";
-                        // With a single argument, that argument is the library path and no input
-                        // file is opened.
-                        templateLibrary = args[0];
+                        // With a single argument other than -o, that argument is the library path
+                        // and no input file is opened.
+                        templateLibrary = command == "-o" ? "" : args[0];
                     }
                     if (args.Length > 3)
                     {
