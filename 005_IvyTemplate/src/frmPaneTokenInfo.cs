@@ -64,6 +64,7 @@ namespace IvyTemplate
             r = gvProp.Rows.Add();
             gvProp.Rows[r].Cells[0].Value = "Height";
             gvProp.Rows[r].Cells[1].Value = t.Height;
+            gvProp.Rows[r].Cells[1].Style.Format = "N1";
 
             r = gvProp.Rows.Add();
             gvProp.Rows[r].Cells[0].Value = "Font";

@@ -216,10 +216,9 @@ namespace IvyTemplate
 
                 if (txtColumnBorders.Text.Trim().Length > 0)
                 {
-                    // Each separator splits once, so "1, 2" yields an empty piece, which fails
-                    // parsing and aborts the whole action. A "\r" left by a line break is removed
-                    // by the per-piece Trim.
-                    string[] borders = txtColumnBorders.Text.Trim().Split(new char[] { ',', ' ', ';', '|', '\n' });
+                    // Empty pieces, as between the comma and space of "1, 2", are dropped. A "\r"
+                    // left by a line break is removed by the per-piece Trim.
+                    string[] borders = txtColumnBorders.Text.Trim().Split(new char[] { ',', ' ', ';', '|', '\n' }, StringSplitOptions.RemoveEmptyEntries);
                     double[] bordersDouble = new double[borders.Length];
                     for(int i=0;i<borders.Length;i++)
                     {
@@ -441,7 +440,7 @@ namespace IvyTemplate
                     else
                     {
                         string ap = findAnchorPath(previewPanel.selectedTokenCollectionIndex);
-                        string definition = "Reset()" + ap + "\r\n.Find(\"" + parser.Token.Text + "\")";
+                        string definition = "Reset()" + ap + "\r\n.Find(\"" + previewPanel.selectedToken.Text + "\")";
                         parser.ParsingHistory.Clear();
                         parser.TraceClear();
                         parser.ParsingHistory.Add(definition);
@@ -503,7 +502,7 @@ namespace IvyTemplate
             }
             // The Find target is the label the walk reached, followed by the hop steps in the
             // order they were collected.
-            if (left > 0)
+            if (left >= 0)
             {
                 string ap = findAnchorPath(left);
                 string definition = "Reset()" + ap + "\r\n.Find(\"" + parser.Tokens[left].Text + "\")" + toRight;
