@@ -1,5 +1,3 @@
-using System.Drawing.Imaging;
-
 namespace SytaNix
 {
     /// <summary>
@@ -10,16 +8,16 @@ namespace SytaNix
     {
         public static IvyDocument ReadPdf(string filename, PdfReadOptions pdfReadOptions = null)
         {
-            SytaNix.PdfPigReader ipbReader = new SytaNix.PdfPigReader();
+            PdfPigReader pdfReader = new PdfPigReader();
 
-            return ipbReader.ReadPdf(filename, pdfReadOptions);
+            return pdfReader.ReadPdf(filename, pdfReadOptions);
         }
 
         public static IvyDocument ReadPdf(byte[] fileContents, PdfReadOptions pdfReadOptions = null)
         {
-            SytaNix.PdfPigReader ipbReader = new SytaNix.PdfPigReader();
+            PdfPigReader pdfReader = new PdfPigReader();
 
-            return ipbReader.ReadPdf(fileContents, pdfReadOptions);
+            return pdfReader.ReadPdf(fileContents, pdfReadOptions);
         }
 
         public static IvyDocument ReadIpb(string filename, PdfReadOptions pdfReadOptions)

@@ -2,10 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.IO;
 using System.Drawing.Imaging;
+using UglyToad.PdfPig;
+using UglyToad.PdfPig.Annotations;
+using UglyToad.PdfPig.Content;
+using UglyToad.PdfPig.Core;
 
 namespace SytaNix
 {
@@ -26,32 +29,32 @@ namespace SytaNix
         public IvyDocument ReadPdf(string document, PdfReadOptions pdfReadOptions)
         {
 
-            UglyToad.PdfPig.ParsingOptions pdfigParsingOptions = new UglyToad.PdfPig.ParsingOptions();
+            ParsingOptions parsingOptions = new ParsingOptions();
             // A null password opens the document without one.
             if (pdfReadOptions != null && pdfReadOptions.Password != null)
             {
-                pdfigParsingOptions.Password = pdfReadOptions.Password;
+                parsingOptions.Password = pdfReadOptions.Password;
             }
 
-            using var doc = UglyToad.PdfPig.PdfDocument.Open(document, pdfigParsingOptions);
+            using var doc = PdfDocument.Open(document, parsingOptions);
 
-            return (ReadPdf(doc, pdfReadOptions));
+            return ReadPdf(doc, pdfReadOptions);
         }
 
         public IvyDocument ReadPdf(byte[] document, PdfReadOptions pdfReadOptions)
         {
 
-            UglyToad.PdfPig.ParsingOptions pdfigParsingOptions = new UglyToad.PdfPig.ParsingOptions();
+            ParsingOptions parsingOptions = new ParsingOptions();
             if (pdfReadOptions != null && pdfReadOptions.Password != null)
             {
-                pdfigParsingOptions.Password = pdfReadOptions.Password;
+                parsingOptions.Password = pdfReadOptions.Password;
             }
-            using var doc = UglyToad.PdfPig.PdfDocument.Open(document, pdfigParsingOptions);
+            using var doc = PdfDocument.Open(document, parsingOptions);
 
-            return (ReadPdf(doc, pdfReadOptions));
+            return ReadPdf(doc, pdfReadOptions);
         }
 
-        private IvyDocument ReadPdf(UglyToad.PdfPig.PdfDocument document, PdfReadOptions pdfReadOptions)
+        private IvyDocument ReadPdf(PdfDocument document, PdfReadOptions pdfReadOptions)
         {
 
             // Defaults are created here, so the later code reads options without null checks. The
@@ -89,10 +92,10 @@ namespace SytaNix
                 {
                     if (page.ExperimentalAccess.Paths.Count > 0)
                     {
-                        for (int ppnum = 0; ppnum < page.ExperimentalAccess.Paths.Count; ppnum++)
+                        for (int pathIndex = 0; pathIndex < page.ExperimentalAccess.Paths.Count; pathIndex++)
                         {
 
-                            var path = page.ExperimentalAccess.Paths[ppnum];
+                            var path = page.ExperimentalAccess.Paths[pathIndex];
 
                             // These are reset per path, not per subpath. After a Move in one
                             // subpath, a later subpath that starts without a Move keeps the
@@ -117,50 +120,50 @@ namespace SytaNix
                                         {
 
 
-                                            if (command is UglyToad.PdfPig.Core.PdfSubpath.Move)
+                                            if (command is PdfSubpath.Move move)
                                             {
 
-                                                prevPointX = ((UglyToad.PdfPig.Core.PdfSubpath.Move)command).Location.X;
-                                                prevPointY = ((UglyToad.PdfPig.Core.PdfSubpath.Move)command).Location.Y;
+                                                prevPointX = move.Location.X;
+                                                prevPointY = move.Location.Y;
                                                 moveSeen = true;
                                             }
-                                            else if (command is UglyToad.PdfPig.Core.PdfSubpath.Line)
+                                            else if (command is PdfSubpath.Line lineCommand)
                                             {
                                                 // A subpath that starts with a Line instead of a
                                                 // Move uses that Line's start as the point Close
                                                 // returns to.
                                                 if (!moveSeen)
                                                 {
-                                                    prevPointX = ((UglyToad.PdfPig.Core.PdfSubpath.Line)command).From.X;
-                                                    prevPointY = ((UglyToad.PdfPig.Core.PdfSubpath.Line)command).From.Y;
+                                                    prevPointX = lineCommand.From.X;
+                                                    prevPointY = lineCommand.From.Y;
                                                     moveSeen = true;
                                                 }
-                                                currPointX = ((UglyToad.PdfPig.Core.PdfSubpath.Line)command).To.X;
-                                                currPointY = ((UglyToad.PdfPig.Core.PdfSubpath.Line)command).To.Y;
+                                                currPointX = lineCommand.To.X;
+                                                currPointY = lineCommand.To.Y;
 
                                                 pointSeen = true;
                                                 LineF line = new LineF()
                                                 {
-                                                    X1 = ((UglyToad.PdfPig.Core.PdfSubpath.Line)command).From.X,
-                                                    Y1 = ((UglyToad.PdfPig.Core.PdfSubpath.Line)command).From.Y,
+                                                    X1 = lineCommand.From.X,
+                                                    Y1 = lineCommand.From.Y,
                                                     X2 = currPointX,
                                                     Y2 = currPointY
                                                 };
                                                 addLine(line);
                                             }
-                                            else if (command is UglyToad.PdfPig.Core.PdfSubpath.BezierCurve)
+                                            else if (command is PdfSubpath.BezierCurve curve)
                                             {
 
                                                 if (!moveSeen)
                                                 {
-                                                    prevPointX = ((UglyToad.PdfPig.Core.PdfSubpath.BezierCurve)command).StartPoint.X;
-                                                    prevPointY = ((UglyToad.PdfPig.Core.PdfSubpath.BezierCurve)command).StartPoint.Y;
+                                                    prevPointX = curve.StartPoint.X;
+                                                    prevPointY = curve.StartPoint.Y;
                                                     moveSeen = true;
 
                                                 }
 
-                                                currPointX = ((UglyToad.PdfPig.Core.PdfSubpath.BezierCurve)command).EndPoint.X;
-                                                currPointY = ((UglyToad.PdfPig.Core.PdfSubpath.BezierCurve)command).EndPoint.Y;
+                                                currPointX = curve.EndPoint.X;
+                                                currPointY = curve.EndPoint.Y;
                                                 pointSeen = true;
 
                                                 // A curve is recorded only as the chord from start
@@ -171,15 +174,15 @@ namespace SytaNix
                                                 {
                                                     LineF line = new LineF()
                                                     {
-                                                        X1 = ((UglyToad.PdfPig.Core.PdfSubpath.BezierCurve)command).StartPoint.X,
-                                                        Y1 = ((UglyToad.PdfPig.Core.PdfSubpath.BezierCurve)command).StartPoint.Y,
-                                                        X2 = ((UglyToad.PdfPig.Core.PdfSubpath.BezierCurve)command).EndPoint.X,
-                                                        Y2 = ((UglyToad.PdfPig.Core.PdfSubpath.BezierCurve)command).EndPoint.Y
+                                                        X1 = curve.StartPoint.X,
+                                                        Y1 = curve.StartPoint.Y,
+                                                        X2 = curve.EndPoint.X,
+                                                        Y2 = curve.EndPoint.Y
                                                     };
                                                     addLine(line);
                                                 }
                                             }
-                                            else if (command is UglyToad.PdfPig.Core.PdfSubpath.Close && moveSeen && pointSeen)
+                                            else if (command is PdfSubpath.Close && moveSeen && pointSeen)
                                             {
                                                 LineF line = new LineF()
                                                 {
@@ -199,7 +202,7 @@ namespace SytaNix
                     ivyDoc.Lines.AddRange(Lines);
                 }
 
-                Dictionary<int, int> LinePst = null;
+                Dictionary<int, int> linePageStart = null;
                 // -1 makes the first letter flush TempTokens. At that point TempTokens holds
                 // nothing, and addTempTokens ignores an empty list.
                 int prevTextSequence = -1;
@@ -220,7 +223,7 @@ namespace SytaNix
                             Height = (float)Math.Abs(letter.PointSize)
                         };
                         // Rotated 270 letters are shifted left by their point size.
-                        if (letter.TextOrientation == UglyToad.PdfPig.Content.TextOrientation.Rotate270)
+                        if (letter.TextOrientation == TextOrientation.Rotate270)
                         {
                             token.X = token.X - token.Height;
                         }
@@ -230,11 +233,11 @@ namespace SytaNix
                         // page height just negates the baseline.
                         if (page.Height > 0)
                         {
-                            token.Y = (float)Math.Round((float)((float)(page.Height - letter.Location.Y) - token.Height), 1);
+                            token.Y = (float)Math.Round((float)(page.Height - letter.Location.Y) - token.Height, 1);
                         }
                         else
                         {
-                            token.Y = (float)Math.Round((float)((float)(-letter.Location.Y) - token.Height), 1);
+                            token.Y = (float)Math.Round((float)(-letter.Location.Y) - token.Height, 1);
                         }
                         // Height is rounded only after Y is computed, so Y uses the unrounded
                         // point size.
@@ -265,12 +268,12 @@ namespace SytaNix
                             }
                         }
                         // Components in 0..1 are scaled and truncated, so 0.5 becomes 127.
-                        var RGB = letter.Color.ToRGBValues();
+                        var rgb = letter.Color.ToRGBValues();
                         token.Color = new IvyColor()
                         {
-                            R = (int)(RGB.Item1 * 255),
-                            G = (int)(RGB.Item2 * 255),
-                            B = (int)(RGB.Item3 * 255)
+                            R = (int)(rgb.Item1 * 255),
+                            G = (int)(rgb.Item2 * 255),
+                            B = (int)(rgb.Item3 * 255)
                         };
                         // Only TextOrder buffers letters by TextSequence for merging. Other
                         // layouts add one token per letter.
@@ -282,8 +285,8 @@ namespace SytaNix
                         {
                             // Recreated for every letter, it maps 0 to the current page number. It
                             // stays null on a page with no letters.
-                            LinePst = new Dictionary<int, int>();
-                            LinePst.Add(0, i + 1);
+                            linePageStart = new Dictionary<int, int>();
+                            linePageStart.Add(0, i + 1);
 
                             // Consecutive letters with the same TextSequence form one group. A
                             // change merges and emits the previous group.
@@ -293,7 +296,7 @@ namespace SytaNix
                             }
                             else
                             {
-                                addTempTokens(ref ivyDoc, pdfReadOptions, LinePst);
+                                addTempTokens(ivyDoc, pdfReadOptions, linePageStart);
                                 TempTokens = new List<Token>();
                                 TempTokens.Add(token);
                             }
@@ -314,11 +317,11 @@ namespace SytaNix
                             string text = "";
                             // Text and FreeText use Content, and form widgets use their field
                             // value V. Other annotation types add nothing.
-                            if (annotation.Type == UglyToad.PdfPig.Annotations.AnnotationType.Text || annotation.Type == UglyToad.PdfPig.Annotations.AnnotationType.FreeText)
+                            if (annotation.Type == AnnotationType.Text || annotation.Type == AnnotationType.FreeText)
                             {
                                 text = annotation.Content;
                             }
-                            if (annotation.Type == UglyToad.PdfPig.Annotations.AnnotationType.Widget)
+                            if (annotation.Type == AnnotationType.Widget)
                             {
                                 if (annotation.AnnotationDictionary.Data.ContainsKey("V"))
                                 {
@@ -388,28 +391,28 @@ namespace SytaNix
                                         // RD must hold four comma-separated numbers: left, top,
                                         // right, bottom. Fewer, or a non-number, throws and ends
                                         // this page's annotations.
-                                        string[] deflation = annotation.AnnotationDictionary.Data["RD"].ToString().Replace("[", "").Replace("]", "").Trim().Split(',');
-                                        float irisLeft = float.Parse(deflation[0], System.Globalization.CultureInfo.InvariantCulture);
-                                        float irisTop = float.Parse(deflation[1], System.Globalization.CultureInfo.InvariantCulture);
-                                        float irisRight = float.Parse(deflation[2], System.Globalization.CultureInfo.InvariantCulture);
-                                        float irisBottom = float.Parse(deflation[3], System.Globalization.CultureInfo.InvariantCulture);
+                                        string[] differences = annotation.AnnotationDictionary.Data["RD"].ToString().Replace("[", "").Replace("]", "").Trim().Split(',');
+                                        float diffLeft = float.Parse(differences[0], System.Globalization.CultureInfo.InvariantCulture);
+                                        float diffTop = float.Parse(differences[1], System.Globalization.CultureInfo.InvariantCulture);
+                                        float diffRight = float.Parse(differences[2], System.Globalization.CultureInfo.InvariantCulture);
+                                        float diffBottom = float.Parse(differences[3], System.Globalization.CultureInfo.InvariantCulture);
                                         if (rotation == "90")
                                         {
                                             // With rotation 90 the differences apply to the
                                             // swapped axes.
-                                            fieldToken.X = fieldToken.X - irisBottom;
-                                            fieldToken.Y = fieldToken.Y - irisLeft;
-                                            fieldToken.Width = fieldToken.Width + irisTop;
-                                            fieldToken.Height = fieldToken.Height + irisRight;
+                                            fieldToken.X = fieldToken.X - diffBottom;
+                                            fieldToken.Y = fieldToken.Y - diffLeft;
+                                            fieldToken.Width = fieldToken.Width + diffTop;
+                                            fieldToken.Height = fieldToken.Height + diffRight;
                                         }
                                         else
                                         {
                                             // The rectangle is shrunk by the differences. Example:
                                             // X 100 with left 2 gives 102.
-                                            fieldToken.X = fieldToken.X + irisLeft;
-                                            fieldToken.Y = fieldToken.Y + irisBottom;
-                                            fieldToken.Width = fieldToken.Width - irisRight;
-                                            fieldToken.Height = fieldToken.Height - irisTop;
+                                            fieldToken.X = fieldToken.X + diffLeft;
+                                            fieldToken.Y = fieldToken.Y + diffBottom;
+                                            fieldToken.Width = fieldToken.Width - diffRight;
+                                            fieldToken.Height = fieldToken.Height - diffTop;
                                         }
                                     }
 
@@ -424,10 +427,10 @@ namespace SytaNix
                                         string fontFamily = Regex.Match(ds, @"font: [A-z]+").Value.Replace("font:", "").Trim();
                                         if (color.Length == 7)
                                         {
-                                            var Col = FromHex(color);
-                                            fieldToken.Color.R = Col.R;
-                                            fieldToken.Color.G = Col.G;
-                                            fieldToken.Color.B = Col.B;
+                                            var rgbColor = FromHex(color);
+                                            fieldToken.Color.R = rgbColor.R;
+                                            fieldToken.Color.G = rgbColor.G;
+                                            fieldToken.Color.B = rgbColor.B;
                                         }
 
                                         if (fontSize.Length > 0)
@@ -455,17 +458,17 @@ namespace SytaNix
                 // No JPEG encoder on the platform makes First throw, and the whole read fails.
                 if (pdfReadOptions.ReadImages)
                 {
-                    System.Collections.Generic.IEnumerable<UglyToad.PdfPig.Content.IPdfImage> images = page.GetImages();
-                    System.Drawing.Imaging.ImageCodecInfo jgpEncoder = System.Linq.Enumerable.First(ImageCodecInfo.GetImageEncoders(), c => c.FormatID == System.Drawing.Imaging.ImageFormat.Jpeg.Guid);
+                    IEnumerable<IPdfImage> images = page.GetImages();
+                    ImageCodecInfo jpegEncoder = ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Jpeg.Guid);
                     long compressionQuality = 50;
                     // Values outside 0..100 fall back to 50.
                     if (pdfReadOptions.CompressionQuality >= 0 && pdfReadOptions.CompressionQuality <= 100)
                     {
                         compressionQuality = pdfReadOptions.CompressionQuality;
                     }
-                    System.Drawing.Imaging.EncoderParameters myEncoderParameters = new EncoderParameters()
+                    EncoderParameters encoderParameters = new EncoderParameters()
                     {
-                        Param = new[] { new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, compressionQuality) }
+                        Param = new[] { new EncoderParameter(Encoder.Quality, compressionQuality) }
                     };
                     foreach (var image in images)
                     {
@@ -475,17 +478,17 @@ namespace SytaNix
                         // memory is copied into an array.
                         if (!image.TryGetPng(out bytes))
                         {
-                            System.ReadOnlyMemory<System.Byte> iBytes;
-                            System.Memory<System.Byte> decoded;
+                            ReadOnlyMemory<byte> imageMemory;
+                            Memory<byte> decoded;
                             if (image.TryGetBytesAsMemory(out decoded))
                             {
-                                iBytes = decoded;
+                                imageMemory = decoded;
                             }
                             else
                             {
-                                iBytes = image.RawMemory;
+                                imageMemory = image.RawMemory;
                             }
-                            bytes = iBytes.ToArray();
+                            bytes = imageMemory.ToArray();
                         }
                         try
                         {
@@ -510,7 +513,7 @@ namespace SytaNix
                                     {
                                         using (var ms = new MemoryStream())
                                         {
-                                            bmp.Save(ms, jgpEncoder, myEncoderParameters);
+                                            bmp.Save(ms, jpegEncoder, encoderParameters);
                                             compressedBytes = ms.ToArray();
                                         }
                                     }
@@ -574,15 +577,11 @@ namespace SytaNix
                                     {
                                         // OCR tokens go straight into Tokens and are never merged
                                         // by addTempTokens.
-                                        System.Collections.Generic.List<Token> imageTokens = ipbImage.Ocr(pdfReadOptions.TesseractDataFolder, pdfReadOptions.TesseractLanguage);
+                                        List<Token> imageTokens = ipbImage.Ocr(pdfReadOptions.TesseractDataFolder, pdfReadOptions.TesseractLanguage);
                                         ivyDoc.Tokens.AddRange(imageTokens);
                                     }
                                 }
                             }
-                        }
-                        catch (Exception)
-                        {
-                            throw;
                         }
                         finally
                         {
@@ -595,7 +594,7 @@ namespace SytaNix
                 // because merging checks separators against this page's lines. These tokens land
                 // after any image OCR tokens. In other layouts TempTokens is empty and nothing
                 // happens.
-                addTempTokens(ref ivyDoc, pdfReadOptions, LinePst);
+                addTempTokens(ivyDoc, pdfReadOptions, linePageStart);
                 TempTokens = new List<Token>();
 
             }
@@ -621,7 +620,7 @@ namespace SytaNix
                 ivyDoc.PerformTokenLayout(pdfReadOptions);
             }
 
-            return (ivyDoc);
+            return ivyDoc;
         }
 
         /// <summary>
@@ -654,7 +653,7 @@ namespace SytaNix
         /// under 0.1, and when SplitTokensByLines is set no vertical line may separate them. Each
         /// run becomes one token.
         /// </summary>
-        void addTempTokens(ref IvyDocument ivyDoc, PdfReadOptions pdfReadOptions, Dictionary<int, int> linePageStart)
+        void addTempTokens(IvyDocument ivyDoc, PdfReadOptions pdfReadOptions, Dictionary<int, int> linePageStart)
         {
             if (TempTokens.Count > 0)
             {
