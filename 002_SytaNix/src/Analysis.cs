@@ -88,7 +88,7 @@ namespace SytaNix
             {
                 for (int x = 0; x < 5; x++)
                 {
-                    double avgSimilarity = 0;
+                    double similaritySum = 0;
                     // The window of up to 20 pages each side includes the page itself, so the
                     // score is a sum over up to 41 pages, not an average.
                     for (int pageNo2 = Math.Max(1, pageNo - similarityRange); pageNo2 <= Math.Min(pageNo + similarityRange, max); pageNo2++)
@@ -123,48 +123,47 @@ namespace SytaNix
                             if (tls1.Count > x + 1)
                             {
                                 int oneRowUp = header ? x + 1 : tls1.Count - x - 2;
-                                TextLine tl = tls1[oneRowUp];
 
-                                bool lessThan2RowsApart = false;
-                                bool containedIn2ndTopRect = false;
+                                bool moreThan2RowsApart = false;
+                                bool separatedByLine = false;
 
                                 // The gap is measured between the first tokens of the two rows.
                                 // The flag is set when the gap exceeds twice the height of this
                                 // row's first token.
                                 if (Math.Abs(tls1[index1].Tokens[0].Y - tls1[oneRowUp].Tokens[0].Y) > tls1[index1].Tokens[0].Height * 2)
                                 {
-                                    lessThan2RowsApart = true;
+                                    moreThan2RowsApart = true;
                                 }
 
                                 if (TokenUtils.SeparatedByHorizontalLine(tls1[index1].Tokens[0], tls1[oneRowUp].Tokens[0], Parser.Lines))
                                 {
-                                    containedIn2ndTopRect = true;
+                                    separatedByLine = true;
                                 }
 
                                 // The row scores higher when it is set apart from the next row
                                 // inward: 2 for both signs, 1.25 for the gap alone, and 1.5 for
                                 // the line alone.
-                                if (lessThan2RowsApart && containedIn2ndTopRect)
+                                if (moreThan2RowsApart && separatedByLine)
                                 {
                                     similarity *= 2;
                                 }
-                                else if (lessThan2RowsApart)
+                                else if (moreThan2RowsApart)
                                 {
                                     similarity *= 1.25;
                                 }
-                                else if (containedIn2ndTopRect)
+                                else if (separatedByLine)
                                 {
                                     similarity *= 1.5;
                                 }
 
-                                avgSimilarity += factors[x] * similarity;
+                                similaritySum += factors[x] * similarity;
                             }
                         }
                     }
-                    similarities[pageNo - 1, x] = avgSimilarity;
-                    if (avgSimilarity > maximumSimilarity)
+                    similarities[pageNo - 1, x] = similaritySum;
+                    if (similaritySum > maximumSimilarity)
                     {
-                        maximumSimilarity = avgSimilarity;
+                        maximumSimilarity = similaritySum;
                     }
                 }
             }
@@ -348,16 +347,16 @@ namespace SytaNix
                 M[0, i] = i;
             }
 
-            long temp, S12, S21, S11;
+            long cost, S12, S21, S11;
 
             for (int j = 1; j <= N2; j++)
             {
                 for (int i = 1; i <= N1; i++)
                 {
-                    temp = Math.Abs(S1.Substring(i - 1, 1).CompareTo(S2.Substring(j - 1, 1)));
+                    cost = Math.Abs(S1.Substring(i - 1, 1).CompareTo(S2.Substring(j - 1, 1)));
                     S12 = M[i - 1, j] + 1;
                     S21 = M[i, j - 1] + 1;
-                    S11 = M[i - 1, j - 1] + temp;
+                    S11 = M[i - 1, j - 1] + cost;
                     if (S12 <= S21)
                     {
                         if (S12 <= S11)

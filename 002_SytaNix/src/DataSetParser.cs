@@ -532,21 +532,21 @@ namespace SytaNix
         /// </summary>
         System.Data.DataTable GetArea(int sheet, int x1, int y1, int x2, int y2, int headerRows)
         {
-            System.Data.DataTable t0 = DataSet.Tables[sheet];
+            System.Data.DataTable sheetTable = DataSet.Tables[sheet];
             System.Data.DataTable dt = new System.Data.DataTable();
             // The array has one slot per sheet column, but only x1..x2 are filled. The remaining
             // entries stay null and AddRange passes over them, so dt gets only the chosen columns.
-            System.Data.DataColumn[] cls = new System.Data.DataColumn[t0.Columns.Count];
-            for (int x = x1; x <= x2 && x < t0.Columns.Count; x++)
-                cls[x] = new System.Data.DataColumn(t0.Columns[x].ColumnName, t0.Columns[x].DataType);
-            dt.Columns.AddRange(cls);
+            System.Data.DataColumn[] columns = new System.Data.DataColumn[sheetTable.Columns.Count];
+            for (int x = x1; x <= x2 && x < sheetTable.Columns.Count; x++)
+                columns[x] = new System.Data.DataColumn(sheetTable.Columns[x].ColumnName, sheetTable.Columns[x].DataType);
+            dt.Columns.AddRange(columns);
 
             dt.BeginLoadData();
-            for (int y = y1 + headerRows; y <= y2 && y < t0.Rows.Count; y++)
+            for (int y = y1 + headerRows; y <= y2 && y < sheetTable.Rows.Count; y++)
             {
                 System.Data.DataRow dr = dt.NewRow();
                 for (int i = 0; i < dt.Columns.Count; i++)
-                    dr[i] = t0.Rows[y][dt.Columns[i].ColumnName];
+                    dr[i] = sheetTable.Rows[y][dt.Columns[i].ColumnName];
                 // With acceptChanges true the rows are loaded as Unchanged. BeginLoadData turns
                 // off notifications and constraints until EndLoadData.
                 dt.LoadDataRow(dr.ItemArray, true);
@@ -562,13 +562,13 @@ namespace SytaNix
                     {
                         // Header rows that run past the sheet's last row cannot be named, so the
                         // call fails.
-                        if (y1 + h >= t0.Rows.Count)
+                        if (y1 + h >= sheetTable.Rows.Count)
                             throw new Exception("Cannot create table with requested header size");
                         // The header cell is read at x + x1, so column x of dt must match sheet
                         // column x1 + x. Each header row's text is trimmed and appended with one
                         // space, and line breaks become spaces. Example: "Unit" over "Price" gives
                         // "Unit Price".
-                        cn += " " + t0.Rows[y1 + h][x + x1].ToString().Trim();
+                        cn += " " + sheetTable.Rows[y1 + h][x + x1].ToString().Trim();
                         cn = cn.Trim();
                         cn = cn.Replace("\r\n", " ").Replace("\r", " ").Replace("\n", " ");
                     }
@@ -656,116 +656,116 @@ namespace SytaNix
         {
             int x1 = X, y1, x2 = X;
             y1 = Y;
-            int y2 = Y, cec = 0, rec = 0, lec = 0, uec = 0;
-            bool lb, rb, ub, db, rx, ry, lx, ly;
+            int y2 = Y, rightEmptyCount = 0, downEmptyCount = 0, leftEmptyCount = 0, upEmptyCount = 0;
+            bool leftSettled, rightSettled, upSettled, downSettled, rightStopped, downStopped, leftStopped, upStopped;
             do
             {
-                lb = false; rb = false; ub = false; db = false;
+                leftSettled = false; rightSettled = false; upSettled = false; downSettled = false;
                 if (right)
                     x2++;
                 else
-                    rb = true;
+                    rightSettled = true;
                 if (down)
                     y2++;
                 else
-                    db = true;
+                    downSettled = true;
                 if (left)
                     x1--;
                 else
-                    lb = true;
+                    leftSettled = true;
                 if (up)
                     y1--;
                 else
-                    ub = true;
+                    upSettled = true;
 
                 // An edge that went past the sheet is pulled back and its side marked as settled,
                 // so x1..x2 and y1..y2 always stay inside the sheet.
                 if (x2 > DataSet.Tables[Sheet].Columns.Count - 1)
                 {
-                    rb = true;
+                    rightSettled = true;
                     x2--;
                 }
                 if (y2 > DataSet.Tables[Sheet].Rows.Count - 1)
                 {
-                    db = true;
+                    downSettled = true;
                     y2--;
                 }
                 if (x1 < 0)
                 {
-                    lb = true;
+                    leftSettled = true;
                     x1++;
                 }
                 if (y1 < 0)
                 {
-                    ub = true;
+                    upSettled = true;
                     y1++;
                 }
 
-                // rx, ry, lx and ly mark a side that stopped this pass because its new line was
+                // The Stopped flags mark a side that stopped this pass because its new line was
                 // empty. On the next pass that side steps out again, finds the same empty line,
                 // counts it and steps back, so it stays settled.
-                rx = false; ry = false; lx = false; ly = false;
-                if (!rb)
+                rightStopped = false; downStopped = false; leftStopped = false; upStopped = false;
+                if (!rightSettled)
                 {
                     if (isEmptyColumn(x2, y1, y2))
                     {
-                        // Each side counts its own empty lines in a row: cec right, lec left, rec
-                        // down and uec up. A non-empty line on that side resets its counter.
-                        // Example with limit 1: the first empty column on the right sets cec to 1
-                        // and is kept. The second sets it to 2 and is taken back.
-                        cec++;
-                        if (cec > emptyColumnLimit)
+                        // Each side counts its own empty lines in a row. A non-empty line on that
+                        // side resets its counter. Example with limit 1: the first empty column on
+                        // the right sets rightEmptyCount to 1 and is kept. The second sets it to 2
+                        // and is taken back.
+                        rightEmptyCount++;
+                        if (rightEmptyCount > emptyColumnLimit)
                         {
                             x2--;
-                            rx = true;
+                            rightStopped = true;
                         }
                     }
                     else
-                        cec = 0;
+                        rightEmptyCount = 0;
                 }
-                if (!db)
+                if (!downSettled)
                 {
                     if (isEmptyRow(y2, x1, x2))
                     {
-                        rec++;
-                        if (rec > emptyRowsLimit)
+                        downEmptyCount++;
+                        if (downEmptyCount > emptyRowsLimit)
                         {
                             y2--;
-                            ry = true;
+                            downStopped = true;
                         }
                     }
                     else
-                        rec = 0;
+                        downEmptyCount = 0;
                 }
-                if (!lb)
+                if (!leftSettled)
                 {
                     if (isEmptyColumn(x1, y1, y2))
                     {
-                        lec++;
-                        if (lec > emptyColumnLimit)
+                        leftEmptyCount++;
+                        if (leftEmptyCount > emptyColumnLimit)
                         {
                             x1++;
-                            lx = true;
+                            leftStopped = true;
                         }
                     }
                     else
-                        lec = 0;
+                        leftEmptyCount = 0;
                 }
-                if (!ub)
+                if (!upSettled)
                 {
                     if (isEmptyRow(y1, x1, x2))
                     {
-                        uec++;
-                        if (uec > emptyRowsLimit)
+                        upEmptyCount++;
+                        if (upEmptyCount > emptyRowsLimit)
                         {
                             y1++;
-                            ly = true;
+                            upStopped = true;
                         }
                     }
                     else
-                        uec = 0;
+                        upEmptyCount = 0;
                 }
-            } while (!(rb || rx) || !(db || ry) || !(lb || lx) || !(ub || ly));
+            } while (!(rightSettled || rightStopped) || !(downSettled || downStopped) || !(leftSettled || leftStopped) || !(upSettled || upStopped));
 
             // With a limit above zero, up to that many empty lines may still sit on the edges
             // after the loop. These loops trim them, so empty lines are kept only inside the

@@ -555,12 +555,12 @@ namespace SytaNix
             {
                 // Name mode: columns found only in Second are appended after First's columns. Each
                 // row is then copied by name, and columns a row's source table lacks stay null.
-                var mylst = new List<DataColumn>();
+                var newColumns = new List<DataColumn>();
                 for( var i = 0; i < Second.Columns.Count; i++ )
                     if( !First.Columns.Contains( Second.Columns[ i ].ColumnName ) )
-                        mylst.Add( new DataColumn( Second.Columns[ i ].ColumnName, Second.Columns[ i ].DataType ) );
-                if( mylst.Count > 0 )
-                    table.Columns.AddRange( mylst.ToArray() );
+                        newColumns.Add( new DataColumn( Second.Columns[ i ].ColumnName, Second.Columns[ i ].DataType ) );
+                if( newColumns.Count > 0 )
+                    table.Columns.AddRange( newColumns.ToArray() );
                 table.BeginLoadData();
                 foreach( DataRow row in First.Rows )
                 {
@@ -1553,7 +1553,7 @@ namespace SytaNix
                     if( dt.Rows[ row_i ][ n ].GetType().ToString() == "SytaNix.Token" )
                     {
                         ( (Token)dt.Rows[ row_i ][ n ] ).Text = dt.Rows[ row_i ][ n ].ToString().ToNumber().ToString();
-                        ( (Token)dt.Rows[ row_i ][ n ] ).DataType = (int)SytaNix.TokenDataType.Real;
+                        ( (Token)dt.Rows[ row_i ][ n ] ).DataType = TokenDataType.Real;
                     }
                     else
                         dt.Rows[ row_i ][ n ] = dt.Rows[ row_i ][ n ].ToString().ToNumber();
@@ -1567,7 +1567,7 @@ namespace SytaNix
                     if( dt.Rows[ row_i ][ i ].GetType().ToString() == "SytaNix.Token" )
                     {
                         ( (Token)dt.Rows[ row_i ][ i ] ).Text = dt.Rows[ row_i ][ i ].ToString().ToNumber().ToString();
-                        ( (Token)dt.Rows[ row_i ][ i ] ).DataType = (int)SytaNix.TokenDataType.Real;
+                        ( (Token)dt.Rows[ row_i ][ i ] ).DataType = TokenDataType.Real;
                     }
                     else
                         dt.Rows[ row_i ][ i ] = dt.Rows[ row_i ][ i ].ToString().ToNumber();
@@ -1582,7 +1582,7 @@ namespace SytaNix
                     if( dt.Rows[ row_i ][ n ].GetType().ToString() == "SytaNix.Token" )
                     {
                         ( (Token)dt.Rows[ row_i ][ n ] ).Text = dt.Rows[ row_i ][ n ].ToString().ToDate().ToString();
-                        ( (Token)dt.Rows[ row_i ][ n ] ).DataType = (int)SytaNix.TokenDataType.Date;
+                        ( (Token)dt.Rows[ row_i ][ n ] ).DataType = TokenDataType.Date;
                     }
                     else
                         dt.Rows[ row_i ][ n ] = dt.Rows[ row_i ][ n ].ToString().ToDate();
@@ -1597,7 +1597,7 @@ namespace SytaNix
                     if( dt.Rows[ row_i ][ i ].GetType().ToString() == "SytaNix.Token" )
                     {
                         ( (Token)dt.Rows[ row_i ][ i ] ).Text = dt.Rows[ row_i ][ i ].ToString().ToDate().ToString();
-                        ( (Token)dt.Rows[ row_i ][ i ] ).DataType = (int)TokenDataType.Date;
+                        ( (Token)dt.Rows[ row_i ][ i ] ).DataType = TokenDataType.Date;
                     }
                     else
                         dt.Rows[ row_i ][ i ] = dt.Rows[ row_i ][ i ].ToString().ToDate();
@@ -1661,7 +1661,7 @@ namespace SytaNix
                             out n ) )
             {
                 obj.Text = n.ToString();
-                obj.DataType = (int)SytaNix.TokenDataType.Real;
+                obj.DataType = TokenDataType.Real;
                 return obj;
             }
             return null;
@@ -1677,7 +1677,7 @@ namespace SytaNix
                 // The text is rewritten in the current culture's default DateTime form, not in the
                 // order it was parsed.
                 obj.Text = n.DateTime.ToString();
-                obj.DataType = (int)TokenDataType.Date;
+                obj.DataType = TokenDataType.Date;
                 return obj;
             }
             return null;
@@ -1841,41 +1841,40 @@ namespace SytaNix
                     pos = html.IndexOf( matchFrom, pos + 1, StringComparison.OrdinalIgnoreCase );
                     int depth = 1;
                     int pos2 = pos + 1;
-                    int length1 = pos;
-                    int length2 = pos;
-                    pos2 = pos + 1;
+                    int nextStart = pos;
+                    int nextEnd = pos;
                     // Depth counts start markers still waiting for their closing marker. A nearer
                     // start marker goes one level deeper, and a nearer end marker closes one
                     // level. For "<b>x<b>y</b></b>" with "<b>" and "</b>", the first entry is
                     // "x<b>y</b>" and the second is "y": a nested start marker gets its own entry
                     // as well.
-                    while( depth > 0 && pos2 >= 0 && length2 >= 0 )
+                    while( depth > 0 && pos2 >= 0 && nextEnd >= 0 )
                     {
-                        length2 = html.IndexOf( matchTo, pos2 + 1, StringComparison.OrdinalIgnoreCase );
-                        length1 = html.IndexOf( matchFrom, pos2 + 1, StringComparison.OrdinalIgnoreCase );
-                        if( length2 < length1 || length1 < 0 )
+                        nextEnd = html.IndexOf( matchTo, pos2 + 1, StringComparison.OrdinalIgnoreCase );
+                        nextStart = html.IndexOf( matchFrom, pos2 + 1, StringComparison.OrdinalIgnoreCase );
+                        if( nextEnd < nextStart || nextStart < 0 )
                         {
                             depth--;
-                            pos2 = length2;
+                            pos2 = nextEnd;
                         }
                         else
                         {
                             depth++;
-                            pos2 = length1;
+                            pos2 = nextStart;
                         }
                     }
-                    int length = pos + matchFrom.Length;
-                    if( length2 < 0 )
+                    int contentStart = pos + matchFrom.Length;
+                    if( nextEnd < 0 )
                     {
                         // A start marker with no end marker after it gives an empty entry.
                         result[ i ] = "";
                         continue;
                     }
-                    string resu = html.Substring( length, length2 - length );
+                    string inner = html.Substring( contentStart, nextEnd - contentStart );
                     if( includeTags )
-                        result[ i ] = matchFrom + resu.Trim() + matchTo;
+                        result[ i ] = matchFrom + inner.Trim() + matchTo;
                     else
-                        result[ i ] = resu.Trim();
+                        result[ i ] = inner.Trim();
                 }
                 return result;
             }
@@ -1896,12 +1895,12 @@ namespace SytaNix
                 // no nesting, and the result is not trimmed. For example, "Total: 5 USD" with
                 // "Total:" and "USD" gives " 5 ".
                 Int32 start = stText.IndexOf( matchFrom, StringComparison.OrdinalIgnoreCase );
-                Int32 length = start + matchFrom.Length;
-                Int32 length1 = stText.IndexOf( matchTo, length, StringComparison.OrdinalIgnoreCase );
+                Int32 contentStart = start + matchFrom.Length;
+                Int32 end = stText.IndexOf( matchTo, contentStart, StringComparison.OrdinalIgnoreCase );
                 // Empty text between the markers also gives "".
-                if( start < 0 || length <= 0 || length1 <= 0 || length1 <= length )
+                if( start < 0 || contentStart <= 0 || end <= 0 || end <= contentStart )
                     return "";
-                return stText.Substring( length, length1 - length );
+                return stText.Substring( contentStart, end - contentStart );
             }
             catch( Exception )
             {

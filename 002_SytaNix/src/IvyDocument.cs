@@ -197,22 +197,22 @@ namespace SytaNix
         using (var ds = new GZipStream(fs, CompressionMode.Decompress))
         {
 
-          var ivdoc = ProtoBuf.Serializer.Deserialize<IvyDocument>(ds);
+          var ivyDoc = ProtoBuf.Serializer.Deserialize<IvyDocument>(ds);
 
-          ivdoc.PdfReadOptions = pdfReadOptions;
-          for (int i = 0; i < ivdoc.Tokens.Count; i++)
+          ivyDoc.PdfReadOptions = pdfReadOptions;
+          for (int i = 0; i < ivyDoc.Tokens.Count; i++)
           {
-            ivdoc.Tokens[i].Index = i;
-            ivdoc.Tokens[i].SetBaseCollection(ivdoc.Tokens);
+            ivyDoc.Tokens[i].Index = i;
+            ivyDoc.Tokens[i].SetBaseCollection(ivyDoc.Tokens);
 
             // A new IvyColor has all channels 0, so tokens saved without a colour load as black.
-            if (ivdoc.Tokens[i].Color == null)
+            if (ivyDoc.Tokens[i].Color == null)
             {
-              ivdoc.Tokens[i].Color = new IvyColor();
+              ivyDoc.Tokens[i].Color = new IvyColor();
             }
           }
 
-          return ivdoc;
+          return ivyDoc;
         }
 
       }
@@ -221,15 +221,15 @@ namespace SytaNix
       {
         using (var ds = new DeflateStream(fs, CompressionMode.Decompress))
         {
-          var ivdoc = MessagePack.MessagePackSerializer.Deserialize<IvyDocument>(ds);
+          var ivyDoc = MessagePack.MessagePackSerializer.Deserialize<IvyDocument>(ds);
 
-          ivdoc.PdfReadOptions = pdfReadOptions;
-          for (int i = 0; i < ivdoc.Tokens.Count; i++)
+          ivyDoc.PdfReadOptions = pdfReadOptions;
+          for (int i = 0; i < ivyDoc.Tokens.Count; i++)
           {
-            ivdoc.Tokens[i].Index = i;
-            ivdoc.Tokens[i].SetBaseCollection(ivdoc.Tokens);
+            ivyDoc.Tokens[i].Index = i;
+            ivyDoc.Tokens[i].SetBaseCollection(ivyDoc.Tokens);
           }
-          return ivdoc;
+          return ivyDoc;
         }
       }
     }
@@ -279,7 +279,7 @@ namespace SytaNix
           {
             if (marked[i] == false)
             {
-              Token stringToken = Tokens[i];
+              Token mergedToken = Tokens[i];
               marked[i] = true;
 
               // Indices below i are already marked, so starting at a only adds skipped checks.
@@ -289,14 +289,14 @@ namespace SytaNix
                 {
                   // The predicate sees the merged token so far, so a growing token can reach
                   // tokens that the first one alone would not match.
-                  if (predicate(stringToken, Tokens[j]) == 0)
+                  if (predicate(mergedToken, Tokens[j]) == 0)
                   {
-                    stringToken = TokenUtils.combineInline(stringToken, Tokens[j], character);
+                    mergedToken = TokenUtils.combineInline(mergedToken, Tokens[j], character);
                     marked[j] = true;
                   }
                 }
               }
-              tokens.Add(stringToken);
+              tokens.Add(mergedToken);
             }
           }
         }
@@ -363,7 +363,7 @@ namespace SytaNix
           {
             if (marked[i] == false)
             {
-              Token stringToken = Tokens[i];
+              Token keptToken = Tokens[i];
 
               //compare this token to all the others on the page
               for (int j = i + 1; j <= c; j++)
@@ -371,14 +371,14 @@ namespace SytaNix
                 if (j > i + 10) break; //compare no more than the next ten tokens
                 if (marked[j] == false)
                 {
-                  if (predicate(stringToken, Tokens[j]) == 0)
+                  if (predicate(keptToken, Tokens[j]) == 0)
                   {
                     marked[j] = true; //remove matching tokens
 
                   }
                 }
               }
-              tokens.Add(stringToken);
+              tokens.Add(keptToken);
             }
           }
         }
@@ -479,7 +479,7 @@ namespace SytaNix
           });
         }
 
-        //SECTION 1A: Combining the tokens either by matching/mergin whitespace or just automatically by merging all tokens
+        // Combining the tokens either by matching/mergin whitespace or just automatically by merging all tokens
         switch (pdfReadOptions.TokenLayoutType)
         {
           case TokenLayoutType.UseWhitespaceTokens:
@@ -569,7 +569,6 @@ namespace SytaNix
         Tokens.Sort(new TokenComparer());
       }
 
-      //SECTION 1B: sorting, and eding
       for (int i = 0; i < Tokens.Count; i++)
       {
         Tokens[i].Index = i;

@@ -96,18 +96,18 @@ namespace SytaNix
               do
               {
 
-                var text0 = iter.GetText(Tesseract.PageIteratorLevel.Word);
+                var text = iter.GetText(Tesseract.PageIteratorLevel.Word);
 
                 // In a do-while, continue jumps to the Next call, so iteration still advances.
-                if (text0 == null) continue;
+                if (text == null) continue;
 
                 Tesseract.Rect wordRect;
                 iter.TryGetBoundingBox(Tesseract.PageIteratorLevel.Word, out wordRect);
-                var fntAttrib = iter.GetWordFontAttributes();
-                Tesseract.FontInfo fntInfo = null;
-                if (fntAttrib != null)
+                var fontAttributes = iter.GetWordFontAttributes();
+                Tesseract.FontInfo fontInfo = null;
+                if (fontAttributes != null)
                 {
-                  fntInfo = fntAttrib.FontInfo;
+                  fontInfo = fontAttributes.FontInfo;
                 }
 
                 // Heights below 8 round up, so small text never shrinks to 0. Example: 3.2 becomes
@@ -119,19 +119,19 @@ namespace SytaNix
                 Token t = new Token
                 {
                   Page = Page,
-                  Text = text0,
+                  Text = text,
                   X = (float)Math.Round((wordRect.X1 * (Width / newBitmap.Width)) + X,1),
                   Y = (float)Math.Round((wordRect.Y1 * (Height / newBitmap.Height)) + Y,1),
                   Width = (float)Math.Round(wordRect.Width * (Width / newBitmap.Width), 1),
                   Height = height,
-                  DataType = (short)(iter.GetWordIsNumeric() ? 2 : 1)
+                  DataType = iter.GetWordIsNumeric() ? TokenDataType.Number : TokenDataType.String
                 };
 
-                if (fntInfo != null)
+                if (fontInfo != null)
                 {
-                  t.Font = fntInfo.Name;
-                  t.Bold = fntInfo.IsBold;
-                  t.Italic = fntInfo.IsItalic;
+                  t.Font = fontInfo.Name;
+                  t.Bold = fontInfo.IsBold;
+                  t.Italic = fontInfo.IsItalic;
                 }
                 else
                 {
@@ -161,12 +161,10 @@ namespace SytaNix
     private Bitmap Resize(Bitmap bmp, int newWidth, int newHeight)
     {
 
-      Bitmap temp = bmp;
+      Bitmap bmap = new Bitmap(newWidth, newHeight, bmp.PixelFormat);
 
-      Bitmap bmap = new Bitmap(newWidth, newHeight, temp.PixelFormat);
-
-      double nWidthFactor = (double)temp.Width / (double)newWidth;
-      double nHeightFactor = (double)temp.Height / (double)newHeight;
+      double nWidthFactor = (double)bmp.Width / newWidth;
+      double nHeightFactor = (double)bmp.Height / newHeight;
 
       double fx, fy, nx, ny;
       int cx, cy, fr_x, fr_y;
@@ -186,43 +184,43 @@ namespace SytaNix
           fr_x = (int)Math.Floor(x * nWidthFactor);
           fr_y = (int)Math.Floor(y * nHeightFactor);
           cx = fr_x + 1;
-          if (cx >= temp.Width)
+          if (cx >= bmp.Width)
             cx = fr_x;
           cy = fr_y + 1;
-          if (cy >= temp.Height)
+          if (cy >= bmp.Height)
             cy = fr_y;
           fx = x * nWidthFactor - fr_x;
           fy = y * nHeightFactor - fr_y;
           nx = 1.0 - fx;
           ny = 1.0 - fy;
 
-          color1 = temp.GetPixel(fr_x, fr_y);
-          color2 = temp.GetPixel(cx, fr_y);
-          color3 = temp.GetPixel(fr_x, cy);
-          color4 = temp.GetPixel(cx, cy);
+          color1 = bmp.GetPixel(fr_x, fr_y);
+          color2 = bmp.GetPixel(cx, fr_y);
+          color3 = bmp.GetPixel(fr_x, cy);
+          color4 = bmp.GetPixel(cx, cy);
 
           // Blue
           bp1 = (byte)(nx * color1.B + fx * color2.B);
 
           bp2 = (byte)(nx * color3.B + fx * color4.B);
 
-          nBlue = (byte)(ny * (double)(bp1) + fy * (double)(bp2));
+          nBlue = (byte)(ny * bp1 + fy * bp2);
 
           // Green
           bp1 = (byte)(nx * color1.G + fx * color2.G);
 
           bp2 = (byte)(nx * color3.G + fx * color4.G);
 
-          nGreen = (byte)(ny * (double)(bp1) + fy * (double)(bp2));
+          nGreen = (byte)(ny * bp1 + fy * bp2);
 
           // Red
           bp1 = (byte)(nx * color1.R + fx * color2.R);
 
           bp2 = (byte)(nx * color3.R + fx * color4.R);
 
-          nRed = (byte)(ny * (double)(bp1) + fy * (double)(bp2));
+          nRed = (byte)(ny * bp1 + fy * bp2);
 
-          bmap.SetPixel(x, y, System.Drawing.Color.FromArgb(255, nRed, nGreen, nBlue));
+          bmap.SetPixel(x, y, Color.FromArgb(255, nRed, nGreen, nBlue));
         }
       }
 
@@ -244,7 +242,7 @@ namespace SytaNix
           // The weights sum to 1, so gray stays within 0 to 255.
           byte gray = (byte)(.299 * c.R + .587 * c.G + .114 * c.B);
 
-          temp.SetPixel(i, j, System.Drawing.Color.FromArgb(gray, gray, gray));
+          temp.SetPixel(i, j, Color.FromArgb(gray, gray, gray));
         }
       }
       return (Bitmap)temp.Clone();
@@ -261,9 +259,9 @@ namespace SytaNix
           // After grayscale all channels are equal, so only pixels of exactly 162 keep their
           // value.
           if (pixel.R < 162 && pixel.G < 162 && pixel.B < 162)
-            bmap.SetPixel(x, y, System.Drawing.Color.Black);
+            bmap.SetPixel(x, y, Color.Black);
           else if (pixel.R > 162 && pixel.G > 162 && pixel.B > 162)
-            bmap.SetPixel(x, y, System.Drawing.Color.White);
+            bmap.SetPixel(x, y, Color.White);
         }
       }
       return bmap;

@@ -128,7 +128,7 @@ namespace SytaNix
         /// </summary>
         public bool SetAnchor(Token t)
         {            
-            TopY = (float)t.Y;
+            TopY = t.Y;
             Page = t.Page;
             HeaderAnchor = new PdfAnchor();
             HeaderAnchor.AnchorText = t.Text;
@@ -149,11 +149,11 @@ namespace SytaNix
         /// </summary>
         private bool SetAnchor(List<Token> tokens, PdfAnchor anchor)
         {
-            Token a;
-            if (anchor.FindAnchor(tokens, out a))
+            Token anchorToken;
+            if (anchor.FindAnchor(tokens, out anchorToken))
             {
-                TopY = (float)a.Y;
-                Page = a.Page;
+                TopY = anchorToken.Y;
+                Page = anchorToken.Page;
                 return true;
             }
             else return false;
@@ -175,23 +175,23 @@ namespace SytaNix
 
             // tokenIndex only grows, so each token joins at most one line, and tokens listed
             // before the last collected one are never examined again.
-            for (float _y = TopY; _y < PageSizeY; _y++)
+            for (float y = TopY; y < PageSizeY; y++)
             {
                 List<Token> lineTokens = new List<Token>();
                 float skipY = 0;
                 for (int i = tokenIndex + 1; i < pageTokens.Count; i++)    // tokens are not sorted
                 {
-                    Token crrToken = pageTokens[i];
-                    // A token joins the line when _y falls strictly inside its vertical span, or
-                    // when _y plus half the height of the last collected token does. If a token at
-                    // Y=100 with height 10 is collected at _y=101, a token at Y=104 also joins,
+                    Token currentToken = pageTokens[i];
+                    // A token joins the line when y falls strictly inside its vertical span, or
+                    // when y plus half the height of the last collected token does. If a token at
+                    // Y=100 with height 10 is collected at y=101, a token at Y=104 also joins,
                     // because 106 lies between 104 and 114.
-                    if ((_y > crrToken.Y && _y < crrToken.Y + crrToken.Height)
-                        || (_y + skipY > crrToken.Y && _y + skipY < crrToken.Y + crrToken.Height))
+                    if ((y > currentToken.Y && y < currentToken.Y + currentToken.Height)
+                        || (y + skipY > currentToken.Y && y + skipY < currentToken.Y + currentToken.Height))
                     {
-                        lineTokens.Add(crrToken);
+                        lineTokens.Add(currentToken);
                         tokenIndex = i;
-                        skipY = (float)crrToken.Height / 2;
+                        skipY = currentToken.Height / 2;
                     }
                 }
 
@@ -203,17 +203,17 @@ namespace SytaNix
                         _ColumnCount = lineTokens.Count;
                         Header = new TableColumn[ColumnCount];
                         lineTokens.Sort(new TokenComparerX());
-                        int ii = 0;
+                        int columnIndex = 0;
                         foreach (Token t in lineTokens)
                         {
                             // TableColumn must be a value type, since elements of the new array
                             // are filled field by field in place.
-                            Header[ii].Index = ii;
-                            Header[ii].Name = t.Text;
-                            Header[ii].Left = (float)t.X;
-                            Header[ii].Width = (float)t.Width;
-                            Header[ii].Token = t;
-                            ii++;
+                            Header[columnIndex].Index = columnIndex;
+                            Header[columnIndex].Name = t.Text;
+                            Header[columnIndex].Left = t.X;
+                            Header[columnIndex].Width = t.Width;
+                            Header[columnIndex].Token = t;
+                            columnIndex++;
                         }
                     }
                     else
@@ -249,7 +249,7 @@ namespace SytaNix
                                 {
                                     if (c.Token.Y > yval)
                                     {
-                                        yval = (float)c.Token.Y;
+                                        yval = c.Token.Y;
                                     }
                                 }
                                 if (t.Y - yval < Header[0].Token.Height * 0.9)
@@ -270,10 +270,10 @@ namespace SytaNix
                             // Distance from the anchor top to the first data line, never less than
                             // the first header token height. An anchor at 100 and data at 118 give
                             // 18.
-                            HeaderHeight = (float)lineTokens[0].Y - TopY;
+                            HeaderHeight = lineTokens[0].Y - TopY;
                             if (HeaderHeight < Header[0].Token.Height)
                             {
-                                HeaderHeight = (float)Header[0].Token.Height;
+                                HeaderHeight = Header[0].Token.Height;
                             }
                             break;
                         }
@@ -301,11 +301,11 @@ namespace SytaNix
                                         }
                                         if (t.X < Header[col.Index].Left)
                                         {
-                                            Header[col.Index].Left = (float)t.X;
+                                            Header[col.Index].Left = t.X;
                                         }
                                         if (t.X + t.Width > Header[col.Index].Left + Header[col.Index].Width)
                                         {
-                                            Header[col.Index].Width = (float)t.X + (float)t.Width - Header[col.Index].Left;
+                                            Header[col.Index].Width = t.X + t.Width - Header[col.Index].Left;
                                         }
                                         exists = true;
                                         break;
@@ -318,8 +318,8 @@ namespace SytaNix
                                     // matches position.
                                     Array.Resize(ref Header, ColumnCount + 1);
                                     Header[ColumnCount].Name = t.Text;
-                                    Header[ColumnCount].Left = (float)t.X;
-                                    Header[ColumnCount].Width = (float)t.Width;
+                                    Header[ColumnCount].Left = t.X;
+                                    Header[ColumnCount].Width = t.Width;
                                     Header[ColumnCount].Token = t;
                                     _ColumnCount++;
                                     Array.Sort(Header, new TableColumnComparerX());
@@ -337,7 +337,7 @@ namespace SytaNix
 
             // HeaderHeight is not reset at the start, so on a rerun it keeps its earlier value
             // unless a data line is found.
-            if (HeaderHeight == 0) HeaderHeight = (float)Header[0].Token.Height;
+            if (HeaderHeight == 0) HeaderHeight = Header[0].Token.Height;
 
             // Borders start at 0 and end at the page width, with one border at each separating
             // line found between adjacent header tokens. They are stored only when at least one
@@ -384,7 +384,7 @@ namespace SytaNix
                     int maxOverlapIndex = 0;
                     for (int j = 0; j < columnBorders.Length - 1; ++j)
                     {
-                        double overlap = Math.Max(0, Math.Min(columnBorders[j + 1], (double)(Header[i].Token.X + Header[i].Token.Width)) - Math.Max(columnBorders[j], (double)Header[i].Token.X));
+                        double overlap = Math.Max(0, Math.Min(columnBorders[j + 1], Header[i].Token.X + Header[i].Token.Width) - Math.Max(columnBorders[j], Header[i].Token.X));
                         if (overlap > maxOverlap)
                         {
                             maxOverlap = overlap;
@@ -424,7 +424,7 @@ namespace SytaNix
             List<double> rowBorders;
             int row;
             int tokenIndex;
-            int hRightI;
+            int lastHeaderIndex;
             while (true)
             {
                 if (Header == null)
@@ -437,26 +437,26 @@ namespace SytaNix
                     return;
                 row = 0;
                 float prevY = 0;
-                float intRowH = HeaderHeight;
+                float averageRowHeight = HeaderHeight;
                 tokenIndex = -1;
-                hRightI = -1;
-                // hRightI is the highest header token index. Tokens up to it are skipped below, so
+                lastHeaderIndex = -1;
+                // lastHeaderIndex is the highest header token index. Tokens up to it are skipped below, so
                 // header text never reads as data.
                 foreach (TableColumn c in Header)
                 {
-                    if (c.Token != null && c.Token.Index > hRightI)
-                        hRightI = c.Token.Index;
+                    if (c.Token != null && c.Token.Index > lastHeaderIndex)
+                        lastHeaderIndex = c.Token.Index;
                 }
 
-                for (float _y = TopY + HeaderHeight; _y < PageSizeY; _y++)
+                for (float y = TopY + HeaderHeight; y < PageSizeY; y++)
                 {
                     List<Token> lineTokens = new List<Token>();
                     float skipY = 0;
                     for (int i = tokenIndex + 1; i < pageTokens.Count; i++)    // tokens are not sorted
                     {
-                        Token crrToken = pageTokens[i];
+                        Token currentToken = pageTokens[i];
 
-                        if (hRightI >= 0 && crrToken.Index <= hRightI)
+                        if (lastHeaderIndex >= 0 && currentToken.Index <= lastHeaderIndex)
                             continue;
 
 
@@ -464,19 +464,19 @@ namespace SytaNix
                         // ignored.
                         if (TableOptions.ColumnBorders != null)
                         {
-                            if (crrToken.X + crrToken.Width < TableOptions.ColumnBorders[0]
-                                || crrToken.X > TableOptions.ColumnBorders[TableOptions.ColumnBorders.Length - 1])
+                            if (currentToken.X + currentToken.Width < TableOptions.ColumnBorders[0]
+                                || currentToken.X > TableOptions.ColumnBorders[TableOptions.ColumnBorders.Length - 1])
                             {
                                 continue;
                             }
                         }
 
-                        if ((_y > crrToken.Y && _y < crrToken.Y + crrToken.Height)
-                            || (_y + skipY > crrToken.Y && _y + skipY < crrToken.Y + crrToken.Height))
+                        if ((y > currentToken.Y && y < currentToken.Y + currentToken.Height)
+                            || (y + skipY > currentToken.Y && y + skipY < currentToken.Y + currentToken.Height))
                         {
-                            lineTokens.Add(crrToken);
+                            lineTokens.Add(currentToken);
                             tokenIndex = i;
-                            skipY = (float)crrToken.Height / 2;
+                            skipY = currentToken.Height / 2;
                         }
                     }
 
@@ -485,8 +485,8 @@ namespace SytaNix
                         lineTokens.Sort(new TokenComparerX());
                         // Gap between the tops of this line and the previous row. The first row is
                         // exempt, since prevY starts at 0.
-                        float rowHeight = (float)lineTokens[0].Y - prevY;
-                        if (intRowH > 0 && row > 0 && rowHeight > intRowH * TableOptions.WhiteSpaceLimit)
+                        float rowHeight = lineTokens[0].Y - prevY;
+                        if (averageRowHeight > 0 && row > 0 && rowHeight > averageRowHeight * TableOptions.WhiteSpaceLimit)
                             break;
 
                         if (TableRows.Count <= row)
@@ -536,7 +536,7 @@ namespace SytaNix
                                 int maxOverlapIndex = 0;
                                 for (int j = 0; j < columnBorders.Length - 1; ++j)
                                 {
-                                    double overlap = Math.Max(0, Math.Min(columnBorders[j + 1], t.X + t.Width) - Math.Max(columnBorders[j], (double)t.X));
+                                    double overlap = Math.Max(0, Math.Min(columnBorders[j + 1], t.X + t.Width) - Math.Max(columnBorders[j], t.X));
                                     if (overlap > maxOverlap)
                                     {
                                         maxOverlap = overlap;
@@ -558,14 +558,14 @@ namespace SytaNix
                         }
                         if (atLeastOneCell)
                             row++;
-                        prevY = (float)lineTokens[0].Y;
-                        LastRowBottomY = prevY + (float)lineTokens[0].Height;
+                        prevY = lineTokens[0].Y;
+                        LastRowBottomY = prevY + lineTokens[0].Height;
                         // Average row pitch measured from the anchor top, header included. An
                         // anchor at 100 and a third row at 148 give 16.
-                        intRowH = (prevY - TopY) / row;
-                        if (TableOptions.MaxRowHeight > 0 && intRowH > TableOptions.MaxRowHeight)
+                        averageRowHeight = (prevY - TopY) / row;
+                        if (TableOptions.MaxRowHeight > 0 && averageRowHeight > TableOptions.MaxRowHeight)
                         {
-                            intRowH = (float)TableOptions.MaxRowHeight;
+                            averageRowHeight = (float)TableOptions.MaxRowHeight;
                         }
                         // row has already been incremented, so row - 2 is the previous row. The
                         // end value of the first line found separating this line from that row is
@@ -668,7 +668,7 @@ namespace SytaNix
                             {
                                 var newHeaderIndex = Header.Length;
                                 Array.Resize(ref Header, newHeaderIndex + 1);
-                                Header[newHeaderIndex] = new TableColumn { Index = j, Left = (float)TableRows[i][j].token.X, Width = (float)TableRows[i][j].token.Width, Token = new Token(), Name = "Field" + j };
+                                Header[newHeaderIndex] = new TableColumn { Index = j, Left = TableRows[i][j].token.X, Width = TableRows[i][j].token.Width, Token = new Token(), Name = "Field" + j };
                                 for (int k = 0; k < newHeaderIndex; k++)
                                 {
                                     if (Header[k].Index >= j)
@@ -714,7 +714,7 @@ namespace SytaNix
                 {
                     TableOptions.ColumnBorders = null;
                 }
-                int maxIndex = hRightI + 1;
+                int maxIndex = lastHeaderIndex + 1;
 
                 for (int i = 0; row > 0 && i < TableRows[row - 1].Length; i++)
                 {
@@ -730,8 +730,8 @@ namespace SytaNix
                 anchor.RefAnchor = null;
 
 
-                Token tt;
-                if (anchor.FindAnchor(TokenUtils.GetPageTokens(AllTokens, Page+1), out tt))
+                Token anchorToken;
+                if (anchor.FindAnchor(TokenUtils.GetPageTokens(AllTokens, Page+1), out anchorToken))
                 {
                     // Options are copied field by field. MultiPage is copied too, so the
                     // continuation follows further pages itself and its PageInfo carries them all.
@@ -918,9 +918,9 @@ namespace SytaNix
             return Convert.ToString(BitConverter.ToInt32(BitConverter.GetBytes(value), 0), 2).PadLeft(32, '0');
         }
 
-        public static float FromBinaryString(string bstra)
+        public static float FromBinaryString(string binaryString)
         {
-            return BitConverter.ToSingle(BitConverter.GetBytes(Convert.ToInt32(bstra, 2)), 0);
+            return BitConverter.ToSingle(BitConverter.GetBytes(Convert.ToInt32(binaryString, 2)), 0);
         }
 
         /// <summary>
@@ -956,7 +956,7 @@ namespace SytaNix
                             }
                             // Only one border is passed per line, since the loop breaks after
                             // advancing.
-                            y = (float)TableRows[i][j].token.Y + (float)TableRows[i][j].token.Height / 2;
+                            y = TableRows[i][j].token.Y + TableRows[i][j].token.Height / 2;
                             if (rowBorderIndex < RowBorders.Length && y > RowBorders[rowBorderIndex])
                             {
                                 rowBorderIndex++;

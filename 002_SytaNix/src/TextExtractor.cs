@@ -2,10 +2,8 @@ using System;
 
 namespace SytaNix
 {
-	using System;
 	using System.Collections.Generic;
 	using System.Text;
-	using SytaNix;
 
 	internal class TextExtractor
 	{
@@ -18,13 +16,13 @@ namespace SytaNix
 			int currentPage = 1;
 		
 			int i;
-			int page_height = 1000;
+			int pageHeight = 1000;
 			// One slot for every LinePixelDeviation of the clamped Y, so a deviation below 1
 			// needs more slots than pixels.
-			int slots = (int)(page_height / LinePixelDeviation) + 1;
+			int slots = (int)(pageHeight / LinePixelDeviation) + 1;
 			StringBuilder result = new StringBuilder();
 			StringBuilder[] lines = new StringBuilder[slots];
-			float[] old_pos = new float[slots];
+			float[] lineEnds = new float[slots];
 			StringBuilder sb;
 
 			for (var p = 0; p < tokens.Count; p++)
@@ -56,7 +54,7 @@ namespace SytaNix
 							sb.Append("\r\n");
 							lines[y] = null;
 							// The next page's lines start with no token before them.
-							old_pos[y] = 0;
+							lineEnds[y] = 0;
 						}
 					}
 
@@ -69,7 +67,7 @@ namespace SytaNix
 				int pos = (int)t.Y;
 				float posX = t.X;
 				if (pos < 0) pos = 0;
-				if (pos >= page_height) pos = page_height - 1;
+				if (pos >= pageHeight) pos = pageHeight - 1;
 				// Clamped Y is divided into slots, so with deviation 2, Y 100 and 101 share slot
 				// 50 and one line.
 				pos = (int)(pos / LinePixelDeviation);
@@ -80,19 +78,19 @@ namespace SytaNix
 
 				// Adds a space when the gap reaches a quarter of the height, so height 12 needs a
 				// gap of 3.
-				if ((old_pos[pos] > 0) && (posX - old_pos[pos] >= whiteSpaceWidth - 0.0001)) lines[pos].Append(" ");
+				if ((lineEnds[pos] > 0) && (posX - lineEnds[pos] >= whiteSpaceWidth - 0.0001)) lines[pos].Append(" ");
 
 				if (TextPosition == TextPosition.GeometricSpaced)
 				{
-					var w = new System.Text.StringBuilder();
+					var w = new StringBuilder();
 					// A gap of 35 pads 4 spaces.
-					for (var k = 0; k < (int)((posX - old_pos[pos]) / 7) - 1; k++)
+					for (var k = 0; k < (int)((posX - lineEnds[pos]) / 7) - 1; k++)
 						w.Append(" ");
 					lines[pos].Append(w);
 				}
 
 				lines[pos].Append(t.Text);
-				old_pos[pos] = posX + t.Width;
+				lineEnds[pos] = posX + t.Width;
 				currentPage = t.Page;
 			}
 			// The last page never sees a page change, so it is flushed here.

@@ -105,10 +105,10 @@ namespace SytaNix
 			var newtoken = t1.Copy();
 			newtoken.Text = "";
 
-	        var int1 = t1.Text.ToNumber();
-			var int2 = t2.Text.ToNumber();
-			if (int1 == null || int2 == null) return newtoken;
-	        newtoken.Text = (int1 + int2).ToString();
+	        var number1 = t1.Text.ToNumber();
+			var number2 = t2.Text.ToNumber();
+			if (number1 == null || number2 == null) return newtoken;
+	        newtoken.Text = (number1 + number2).ToString();
 			return newtoken;
 		}
 
@@ -118,10 +118,10 @@ namespace SytaNix
 			var newtoken = t1.Copy();
 			newtoken.Text = "";
 
-			var int1 = t1.Text.ToNumber();
-			var int2 = t2.Text.ToNumber();
-			if (int1 == null || int2 == null) return newtoken;
-	        newtoken.Text =  (int1 - int2).ToString();
+			var number1 = t1.Text.ToNumber();
+			var number2 = t2.Text.ToNumber();
+			if (number1 == null || number2 == null) return newtoken;
+	        newtoken.Text =  (number1 - number2).ToString();
 			return newtoken;
 		}
         
@@ -131,10 +131,10 @@ namespace SytaNix
 		    var newtoken = t1.Copy();
 		    newtoken.Text = "";
 
-		    var int1 = t1.Text.ToNumber();
-		    var int2 = t2.Text.ToNumber();
-		    if (int1 == null || int2 == null) return newtoken;
-		    newtoken.Text =  (int1 * int2).ToString();
+		    var number1 = t1.Text.ToNumber();
+		    var number2 = t2.Text.ToNumber();
+		    if (number1 == null || number2 == null) return newtoken;
+		    newtoken.Text =  (number1 * number2).ToString();
 		    return newtoken;
 	    }
         
@@ -144,10 +144,10 @@ namespace SytaNix
 		    var newtoken = t1.Copy();
 		    newtoken.Text = "";
 
-		    var int1 = t1.Text.ToNumber();
-		    var int2 = t2.Text.ToNumber();
-		    if (int1 == null || int2 == null) return newtoken;
-		    newtoken.Text =  (int1 / int2).ToString();
+		    var number1 = t1.Text.ToNumber();
+		    var number2 = t2.Text.ToNumber();
+		    if (number1 == null || number2 == null) return newtoken;
+		    newtoken.Text =  (number1 / number2).ToString();
 		    return newtoken;
 	    }
 
@@ -184,34 +184,34 @@ namespace SytaNix
 	    /// </summary>
 	    public static bool operator > (Token t1, Token t2)
 	    { 
-			var int1 = t1.Text.ToNumber();
-			var int2 = t2.Text.ToNumber();
-			if (int1 == null || int2 == null) throw new Exception("operator > is not defined for string");
-			return int1 > int2;
+			var number1 = t1.Text.ToNumber();
+			var number2 = t2.Text.ToNumber();
+			if (number1 == null || number2 == null) throw new Exception("operator > is not defined for string");
+			return number1 > number2;
 		}
 
 	    public static bool operator < (Token t1, Token t2)
 	    { 
-			var int1 = t1.Text.ToNumber();
-			var int2 = t2.Text.ToNumber();
-			if (int1 == null || int2 == null) throw new Exception("operator < is not defined for string");
-			return int1 < int2;
+			var number1 = t1.Text.ToNumber();
+			var number2 = t2.Text.ToNumber();
+			if (number1 == null || number2 == null) throw new Exception("operator < is not defined for string");
+			return number1 < number2;
 		}
 
 	    public static bool operator >= (Token t1, Token t2)
 	    { 
-			var int1 = t1.Text.ToNumber();
-			var int2 = t2.Text.ToNumber();
-			if (int1 == null || int2 == null) throw new Exception("operator >= is not defined for string");
-			return int1 >= int2;
+			var number1 = t1.Text.ToNumber();
+			var number2 = t2.Text.ToNumber();
+			if (number1 == null || number2 == null) throw new Exception("operator >= is not defined for string");
+			return number1 >= number2;
 		}
         
 	    public static bool operator <= (Token t1, Token t2)
 	    { 
-			var int1 = t1.Text.ToNumber();
-			var int2 = t2.Text.ToNumber();
-			if (int1 == null || int2 == null) throw new Exception("operator <= is not defined for string");
-			return int1 <= int2;
+			var number1 = t1.Text.ToNumber();
+			var number2 = t2.Text.ToNumber();
+			if (number1 == null || number2 == null) throw new Exception("operator <= is not defined for string");
+			return number1 <= number2;
 		}
         
     	public bool Equals(Token t)

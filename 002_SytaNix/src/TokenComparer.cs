@@ -56,8 +56,7 @@ namespace SytaNix
 	{
 		public int Compare(TableColumn t1, TableColumn t2)
 		{
-			var result = t1.Index.CompareTo(t2.Index);
-			return result;
+			return t1.Index.CompareTo(t2.Index);
 		}
 	}
 
@@ -65,8 +64,7 @@ namespace SytaNix
 	{
 		public int Compare(TableColumn t1, TableColumn t2)
 		{
-			var result = t1.Left.CompareTo(t2.Left);
-			return result;
+			return t1.Left.CompareTo(t2.Left);
 		}
 	}
 }

@@ -90,8 +90,8 @@ namespace SytaNix
 			double areaT1 = t1.Width * t1.Height;
 			double areaT2 = t2.Width * t2.Height;
 
-			double an = Math.Min(areaT1, areaT2);
-			return overlapInSquarePixels / an;
+			double smallerArea = Math.Min(areaT1, areaT2);
+			return overlapInSquarePixels / smallerArea;
 		}
 
 		public static double overlapArea(Token t1, Token t2)
@@ -304,7 +304,7 @@ namespace SytaNix
 			if (tokens == null)
 				return null;
 
-			BitArray isinc = new BitArray(tokens.Length);
+			BitArray merged = new BitArray(tokens.Length);
 			List<Token> a = new List<Token>();
 			int p1 = 0, p2 = 0;
 
@@ -315,18 +315,18 @@ namespace SytaNix
 
 				for (int i = p1;i < p2; i++)
 				{
-					if (!isinc[i])
+					if (!merged[i])
 					{
 						Token t = tokens[i];
-						isinc[i] = true;
+						merged[i] = true;
 						// t grows with each merge, so later candidates are tested against the
 						// merged box.
 						for (int k = p1;k < p2; k++)
 						{
-							if (!isinc[k] && overlap(t, tokens[k]) && t.Font == tokens[k].Font && t.Bold == tokens[k].Bold && t.Italic == tokens[k].Italic && t.Height == tokens[k].Height)
+							if (!merged[k] && overlap(t, tokens[k]) && t.Font == tokens[k].Font && t.Bold == tokens[k].Bold && t.Italic == tokens[k].Italic && t.Height == tokens[k].Height)
 							{
-								t = combineInline(t, tokens[k]); ;
-								isinc[k] = true;
+								t = combineInline(t, tokens[k]);
+								merged[k] = true;
 							}
 						}
 						a.Add(t);
@@ -341,7 +341,7 @@ namespace SytaNix
 			if (tokens == null)
 				return null;
 
-			BitArray isinc = new BitArray(tokens.Count);
+			BitArray merged = new BitArray(tokens.Count);
 			List<Token> a = new List<Token>();
 			int p1 = 0, p2 = 0;
 
@@ -352,18 +352,18 @@ namespace SytaNix
 
 				for (int i = p1; i < p2; i++)
 				{
-					if (!isinc[i])
+					if (!merged[i])
 					{
 						Token t = tokens[i];
-						isinc[i] = true;
+						merged[i] = true;
 						for (int k = p1; k < p2; k++)
 						{
-							if (!isinc[k] && overlap(t, tokens[k]))
+							if (!merged[k] && overlap(t, tokens[k]))
 							{
 								if (!compareFont || (t.Font == tokens[k].Font && t.Bold == tokens[k].Bold && t.Italic == tokens[k].Italic && t.Height == tokens[k].Height))
 								{
-									t = combineInline(t, tokens[k]); ;
-									isinc[k] = true;
+									t = combineInline(t, tokens[k]);
+									merged[k] = true;
 								}
 							}
 						}
@@ -383,7 +383,7 @@ namespace SytaNix
 			if (tokens == null)
 				return null;
 
-			BitArray isinc = new BitArray(tokens.Count);
+			BitArray merged = new BitArray(tokens.Count);
 			List<Token> a = new List<Token>();
 			int p1 = 0, p2 = 0;
 
@@ -394,10 +394,10 @@ namespace SytaNix
 
 				for (int i = p1; i < p2; i++)
 				{
-					if (!isinc[i])
+					if (!merged[i])
 					{
 						Token t = tokens[i];
-						isinc[i] = true;
+						merged[i] = true;
 
 						// A blank token is marked taken and dropped, though it can still be
 						// absorbed into a non-blank token.
@@ -406,7 +406,7 @@ namespace SytaNix
 
 						for (int k = p1; k < p2; k++)
 						{
-							if (!isinc[k])
+							if (!merged[k])
 							{
 								if (overlapRatio( t, tokens[k]) > 0.9)
 								{
@@ -422,7 +422,7 @@ namespace SytaNix
 										// one non-blank copy.
 										t = combineInline(t, tokens[k]);
 										t.Text = text;
-										isinc[k] = true;
+										merged[k] = true;
 									}
 								}
 
@@ -555,7 +555,7 @@ namespace SytaNix
 
 				for (int i = 0; i < t1.Length; i++ )
 				{
-					if (t1[i].Text.Length >= 5 && t1[i].DataType <=1 /* text data type */)
+					if (t1[i].Text.Length >= 5 && t1[i].DataType <= TokenDataType.String)
 					{
 						t1[i].IsUnique = true;
 						for (int k = 0; k < fileTokens.Length; k++ )
@@ -564,7 +564,7 @@ namespace SytaNix
 							bool taken = false;
 							for (int m = 0; m < t2.Length; m++ )
 							{
-								if (t2[m].Text.Length >= 5  && t2[m].DataType <= 1 /* text data type */ && t1[i].Text == t2[m].Text)
+								if (t2[m].Text.Length >= 5  && t2[m].DataType <= TokenDataType.String && t1[i].Text == t2[m].Text)
 								{
 									if (taken)
 									{
@@ -616,14 +616,14 @@ namespace SytaNix
 			// so "12%" also gives 2.
 			if (Single.TryParse(text.Replace("%", "").Replace("$", ""), out n))
 			{
-				return 2;
+				return TokenDataType.Number;
 			}
 			DateTime dt;
 			if (DateTime.TryParse(text, out dt))
 			{
-				return 3;
+				return TokenDataType.DateTime;
 			}
-			return 1;
+			return TokenDataType.String;
 		}
 	}
 }
