@@ -141,20 +141,18 @@ namespace IvyTemplateLib
             #region Main Method
 
             var type = this.assembly.GetType(NamespaceName + "." + ClassName);
-            var fieldMethodInfos = type.GetProperties();
+            var properties = type.GetProperties();
 
-            var matchingProperties = fieldMethodInfos.Where(x => x.Name == MethodName);
+            var matchingProperties = properties.Where(x => x.Name == MethodName);
 
             // A property declared on the class itself wins over an inherited one of the same name;
             // First throws when none matches.
-            var fieldMthodInfo = matchingProperties.FirstOrDefault(x => x.DeclaringType == type)
+            var fieldProperty = matchingProperties.FirstOrDefault(x => x.DeclaringType == type)
                  ?? matchingProperties.First(); // method with same name in one of the base types
 
-            var method = fieldMthodInfo.GetGetMethod();
+            var method = fieldProperty.GetGetMethod();
 
-            object instance = null;
-
-            instance = this.assembly.CreateInstance(NamespaceName + "." + ClassName);
+            object instance = this.assembly.CreateInstance(NamespaceName + "." + ClassName);
 
             // _Init must exist and take three parameters; it runs on the calling thread, outside
             // the time limit.
