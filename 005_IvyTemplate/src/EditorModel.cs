@@ -27,15 +27,15 @@ namespace IvyTemplate
     {
         public delegate void DocumentAddedHandler(PreviewPanel previewPanel);
         public delegate void DocumentAddedHandlerDs(PreviewPanelDs previewPanel);
-        public delegate void DocumentAddedHandlerS(PreviewPanelString previewPanel);
+        public delegate void DocumentAddedHandlerString(PreviewPanelString previewPanel);
         public delegate void TokenEventHandler(Token token);
 
         public event DocumentAddedHandler DocumentAdded;
         public event DocumentAddedHandlerDs DocumentAddedDs;
-        public event DocumentAddedHandlerS DocumentAddedS;
+        public event DocumentAddedHandlerString DocumentAddedString;
         public event Action<PreviewPanel> PreviewPanelSelected;
-        public event Action<PreviewPanelDs> dPanelSelected;
-        public event Action<PreviewPanelString> sPanelSelected;
+        public event Action<PreviewPanelDs> PreviewPanelDsSelected;
+        public event Action<PreviewPanelString> PreviewPanelStringSelected;
         public event TokenEventHandler TokenSelected;
         public event Action TemplateLibraryChanged;
         public event PropertyChangedEventHandler PropertyChanged;
@@ -145,7 +145,7 @@ namespace IvyTemplate
         {
             var panel = new PreviewPanelString(this, text, filename);
             panel.VisibleChanged += (s, e) => { if (panel.Visible) Select(panel); };
-            DocumentAddedS?.Invoke(panel);
+            DocumentAddedString?.Invoke(panel);
             Select(panel);
             return panel;
         }
@@ -164,14 +164,14 @@ namespace IvyTemplate
         {
             currentParserType = ParserType.DataSet;
             EnableToolbox = false;
-            dPanelSelected?.Invoke(panel);
+            PreviewPanelDsSelected?.Invoke(panel);
         }
 
         public void Select(PreviewPanelString panel)
         {
             currentParserType = ParserType.String;
             EnableToolbox = false;
-            sPanelSelected?.Invoke(panel);
+            PreviewPanelStringSelected?.Invoke(panel);
         }
 
         public void SelectToken(Token token)

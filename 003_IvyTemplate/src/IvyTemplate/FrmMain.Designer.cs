@@ -11,7 +11,7 @@ namespace IvyTemplate
         private ImageList imageList1;
         private MenuStrip menuStrip1;
         private ToolStripMenuItem fileToolStripMenuItem;
-        private ToolStripMenuItem openTemplateToolStripMenuItem;
+        private ToolStripMenuItem openDocumentToolStripMenuItem;
         private ToolStripMenuItem exitToolStripMenuItem;
         private SaveFileDialog saveFileDialogT;
         private ToolStripSeparator toolStripSeparator2;
@@ -72,7 +72,7 @@ namespace IvyTemplate
             this.saveToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.saveAsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
-            this.openTemplateToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.openDocumentToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.saveAsIPBToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.optionsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
@@ -154,7 +154,7 @@ namespace IvyTemplate
             this.saveToolStripMenuItem,
             this.saveAsToolStripMenuItem,
             this.toolStripSeparator2,
-            this.openTemplateToolStripMenuItem,
+            this.openDocumentToolStripMenuItem,
             this.saveAsIPBToolStripMenuItem,
             this.optionsToolStripMenuItem,
             this.toolStripSeparator1,
@@ -202,14 +202,14 @@ namespace IvyTemplate
             this.toolStripSeparator2.Name = "toolStripSeparator2";
             this.toolStripSeparator2.Size = new System.Drawing.Size(162, 6);
             // 
-            // openTemplateToolStripMenuItem
+            // openDocumentToolStripMenuItem
             // 
-            this.openTemplateToolStripMenuItem.Image = ((System.Drawing.Image)(resources.GetObject("openTemplateToolStripMenuItem.Image")));
-            this.openTemplateToolStripMenuItem.ImageScaling = System.Windows.Forms.ToolStripItemImageScaling.None;
-            this.openTemplateToolStripMenuItem.Name = "openTemplateToolStripMenuItem";
-            this.openTemplateToolStripMenuItem.Size = new System.Drawing.Size(165, 24);
-            this.openTemplateToolStripMenuItem.Text = "Open Pdf / Ipb";
-            this.openTemplateToolStripMenuItem.Click += new System.EventHandler(this.openTemplateLibraryToolStripMenuItem_Click);
+            this.openDocumentToolStripMenuItem.Image = ((System.Drawing.Image)(resources.GetObject("openDocumentToolStripMenuItem.Image")));
+            this.openDocumentToolStripMenuItem.ImageScaling = System.Windows.Forms.ToolStripItemImageScaling.None;
+            this.openDocumentToolStripMenuItem.Name = "openDocumentToolStripMenuItem";
+            this.openDocumentToolStripMenuItem.Size = new System.Drawing.Size(165, 24);
+            this.openDocumentToolStripMenuItem.Text = "Open Pdf / Ipb";
+            this.openDocumentToolStripMenuItem.Click += new System.EventHandler(this.openDocumentToolStripMenuItem_Click);
             // 
             // saveAsIPBToolStripMenuItem
             // 
@@ -446,7 +446,7 @@ namespace IvyTemplate
             this.cmdOpenDocument.Size = new System.Drawing.Size(23, 22);
             this.cmdOpenDocument.Text = "toolStripButton1";
             this.cmdOpenDocument.ToolTipText = "Open PDF or IPB file";
-            this.cmdOpenDocument.Click += new System.EventHandler(this.openTemplateLibraryToolStripMenuItem_Click);
+            this.cmdOpenDocument.Click += new System.EventHandler(this.openDocumentToolStripMenuItem_Click);
             // 
             // cmdSaveIpb
             // 
@@ -479,7 +479,7 @@ namespace IvyTemplate
             this.Text = "Ivy Template Editor";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmMain_FormClosing);
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.frmMain_FormClosed);
-            this.Load += new System.EventHandler(this.Form1_Load);
+            this.Load += new System.EventHandler(this.frmMain_Load);
             this.DragDrop += new System.Windows.Forms.DragEventHandler(this.frmMain_DragDrop);
             this.DragEnter += new System.Windows.Forms.DragEventHandler(this.frmMain_DragEnter);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.frmMain_KeyDown);

@@ -43,14 +43,14 @@ namespace IvyTemplate
             IsMdiContainer = true;
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void frmMain_Load(object sender, EventArgs e)
         {
             TemplateLibrary.Warmup();
 
             WindowState = FormWindowState.Maximized;
             model.DocumentAdded += new EditorModel.DocumentAddedHandler(model_DocumentAdded);
             model.DocumentAddedDs += new EditorModel.DocumentAddedHandlerDs(model_DocumentAddedDs);
-            model.DocumentAddedS += new EditorModel.DocumentAddedHandlerS(model_DocumentAddedS);
+            model.DocumentAddedString += new EditorModel.DocumentAddedHandlerString(model_DocumentAddedString);
             templateChanged=false;
             dockPanel = new DockPanel()
             {
@@ -99,8 +99,8 @@ namespace IvyTemplate
                 model = model
             };
             model.PreviewPanelSelected += Model_PreviewPanelSelected;
-            model.dPanelSelected += Model_dPanelSelected;
-            model.sPanelSelected += Model_sPanelSelected;
+            model.PreviewPanelDsSelected += Model_PreviewPanelDsSelected;
+            model.PreviewPanelStringSelected += Model_PreviewPanelStringSelected;
             toolbox.CloseButton = false;
             toolbox.CloseButtonVisible = false;
             toolbox.DefinitionInsert += new frmPaneToolbox.DefinitionInsertEventHandler(templatePropertiesCode.InsertDefinition);
@@ -157,13 +157,13 @@ namespace IvyTemplate
             toolbox.RefreshHistory();
         }
 
-        private void Model_dPanelSelected(PreviewPanelDs previewPanel)
+        private void Model_PreviewPanelDsSelected(PreviewPanelDs previewPanel)
         {
             tokenProperties.Hide();
             toolbox.Hide();
         }
 
-        private void Model_sPanelSelected(PreviewPanelString previewPanel)
+        private void Model_PreviewPanelStringSelected(PreviewPanelString previewPanel)
         {
             tokenProperties.Hide();
             toolbox.Hide();
@@ -277,7 +277,7 @@ namespace IvyTemplate
             Application.Exit();
         }
 
-        private void openTemplateLibraryToolStripMenuItem_Click(object sender, EventArgs e)
+        private void openDocumentToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Cursor = Cursors.WaitCursor;
             Application.DoEvents();
@@ -353,7 +353,7 @@ namespace IvyTemplate
             previewPanel.contextMenuStripToken = this.contextMenuStripToken;
         }
 
-        private void model_DocumentAddedS(PreviewPanelString previewPanel)
+        private void model_DocumentAddedString(PreviewPanelString previewPanel)
         {
             previewPanel.Text = previewPanel.FileName;
             previewPanel.Show(dockPanel, DockState.Document);
@@ -377,7 +377,7 @@ namespace IvyTemplate
                 {
                     return false;
                 }
-                model.Filename = saveLibraryDialog.FileName; ;
+                model.Filename = saveLibraryDialog.FileName;
             }
 
             try

@@ -151,12 +151,12 @@ namespace IvyTemplate
                     SytaNix.PdfParser PP = new SytaNix.PdfParser();      //ensures license is evaluated
                     SytaNix.PdfParser.Version = SytaNix.StdUtils.GetStopExecCryptoValue();
                     
-                    IvyTemplateLib.TemplateLibrary TL;
+                    IvyTemplateLib.TemplateLibrary library;
                     try
                     {
                         // A library that fails to load ends the run with exit code 1 and only the
                         // exception message.
-                        TL = IvyTemplateLib.TemplateLibrary.LoadTemplateLibrary(templateLibrary);
+                        library = IvyTemplateLib.TemplateLibrary.LoadTemplateLibrary(templateLibrary);
                     }
                     catch (Exception ex)
                     {
@@ -165,44 +165,44 @@ namespace IvyTemplate
                     }
                     // Trailing parameters start after the fixed arguments: 5 for -e (command,
                     // input, output, library, name), 4 for -v. For example, "-e a.pdf r.json
-                    // lib.tl Auto x y" gives p = {"x","y"}. The usage checks above guarantee
-                    // args.Length >= firstParam, so p can be empty but never has negative length.
+                    // lib.tl Auto x y" gives parameters = {"x","y"}. The usage checks above guarantee
+                    // args.Length >= firstParam, so parameters can be empty but never has negative length.
                     int firstParam = 4;
                     if (hasOutput)
                     {
                         firstParam = 5;
                     }
-                    string[] p = new string[args.Length - firstParam];
+                    string[] parameters = new string[args.Length - firstParam];
 
                     for (int i = firstParam; i < args.Length; i++)
                     {
-                        p[i - firstParam] = args[i];
+                        parameters[i - firstParam] = args[i];
                     }
-                    IvyTemplateLib.Template TMP = null;
+                    IvyTemplateLib.Template template = null;
 
                     // Default read options stay in use when the template carries none, and in auto
                     // mode. There the document is read before any template is chosen.
-                    SytaNix.PdfReadOptions PRO = new SytaNix.PdfReadOptions();
+                    SytaNix.PdfReadOptions readOptions = new SytaNix.PdfReadOptions();
                     // "auto" in any case is a reserved name. A template literally called Auto
                     // cannot be picked by name.
                     if (templateName.ToLower() != "auto")
                     {
-                        foreach (IvyTemplateLib.Template t in TL.Templates)
+                        foreach (IvyTemplateLib.Template t in library.Templates)
                         {
                             // Names are compared exactly and case-sensitively. The first matching
                             // template in library order wins.
                             if (t.TemplateName == templateName)
                             {
-                                TMP = t;
+                                template = t;
                                 if (t.PdfReadOptions == null)
                                 {
                                     break;                  //we assume that if a template is specified as the fast running template (with auto-selection criteria as afirst field), it has PdfReadOptions tag embedded
                                 }
-                                PRO = t.PdfReadOptions;
+                                readOptions = t.PdfReadOptions;
                                 break;
                             }
                         }
-                        if (TMP == null)
+                        if (template == null)
                         {
                             Console.WriteLine("Error: cannot find template '" + templateName + "'");
                             return 1;
@@ -214,7 +214,7 @@ namespace IvyTemplate
                     {
                         try
                         {
-                            PP = new SytaNix.PdfParser(SytaNix.IvyDocumentReader.ReadPdf(inputFile, PRO));
+                            PP = new SytaNix.PdfParser(SytaNix.IvyDocumentReader.ReadPdf(inputFile, readOptions));
                         }
                         catch (Exception ex)
                         {
@@ -226,7 +226,7 @@ namespace IvyTemplate
                     {
                         try
                         {
-                            PP = new SytaNix.PdfParser(SytaNix.IvyDocument.LoadIpb(inputFile, PRO, SytaNix.IvyDocument.IpbType.Version2));
+                            PP = new SytaNix.PdfParser(SytaNix.IvyDocument.LoadIpb(inputFile, readOptions, SytaNix.IvyDocument.IpbType.Version2));
                         }
                         catch (Exception ex)
                         {
@@ -246,7 +246,7 @@ namespace IvyTemplate
                         // Templates are tried in library order. The first whose
                         // AutoTemplateSelectionCriteria field yields "true" (any case) is used,
                         // and the remaining templates are not tried.
-                        foreach (IvyTemplateLib.Template t in TL.Templates)
+                        foreach (IvyTemplateLib.Template t in library.Templates)
                         {
                             Console.WriteLine("Checking template: " + t.TemplateName);
                             // The criteria field name is matched case-insensitively. Templates
@@ -259,17 +259,17 @@ namespace IvyTemplate
                                     // Reset before each candidate so parser state left by the
                                     // previous template's run does not carry over.
                                     PP.Reset();
-                                    List<IvyTemplateLib.FieldResult> retfr;
+                                    List<IvyTemplateLib.FieldResult> criteriaResults;
 
-                                    // Only retfr[0] is inspected. On success its Result text
+                                    // Only criteriaResults[0] is inspected. On success its Result text
                                     // decides the match; on failure it holds the error text.
-                                    if (TL.RunTemplate(t, new object[] { inputFile, PP, p }, autoCriteria, out retfr, false))
+                                    if (library.RunTemplate(t, new object[] { inputFile, PP, parameters }, autoCriteria, out criteriaResults, false))
                                     {
-                                        IvyTemplateLib.FieldResult fr = retfr[0];
+                                        IvyTemplateLib.FieldResult fr = criteriaResults[0];
                                         if (fr.Result.ToString().ToLower() == "true")
                                         {
                                             Console.WriteLine("Found template: " + t.TemplateName);
-                                            TMP = t;
+                                            template = t;
                                             break;
                                         }
                                         else
@@ -279,7 +279,7 @@ namespace IvyTemplate
                                     }
                                     else
                                     {
-                                        string csExceptionMsg = retfr[0].Result.ToString();
+                                        string csExceptionMsg = criteriaResults[0].Result.ToString();
                                         Console.WriteLine("Error: " + csExceptionMsg);
                                     }
                                 }
@@ -297,7 +297,7 @@ namespace IvyTemplate
                             }
 
                         }
-                        if (TMP == null)
+                        if (template == null)
                         {
                             Console.WriteLine("Error: cannot find template using auto-selection");
                             return 1;
@@ -305,17 +305,17 @@ namespace IvyTemplate
 
                     }
 
-                    List<IvyTemplateLib.FieldResult> rf;
+                    List<IvyTemplateLib.FieldResult> results;
                     try
                     {
                         // Reset again because auto selection may have left the parser
                         // mid-document.
                         PP.Reset();
-                        // When RunTemplate returns false, rf[0].Result carries the error text, and
+                        // When RunTemplate returns false, results[0].Result carries the error text, and
                         // the run ends with exit code 1.
-                        if (!TL.RunTemplate(TMP, new object[] { inputFile, PP, p }, null, out rf, false))
+                        if (!library.RunTemplate(template, new object[] { inputFile, PP, parameters }, null, out results, false))
                         {
-                            string csExceptionMsg = rf[0].Result.ToString();
+                            string csExceptionMsg = results[0].Result.ToString();
                             Console.WriteLine("Error running template: " + csExceptionMsg);
                             return 1;
                         }
@@ -331,7 +331,7 @@ namespace IvyTemplate
                     bool valid = true;
                     // One invalid field fails the whole document. An empty result list counts as
                     // valid.
-                    foreach (IvyTemplateLib.FieldResult fr in rf)
+                    foreach (IvyTemplateLib.FieldResult fr in results)
                     {
                         if (fr.Valid == false)
                         {
@@ -359,7 +359,7 @@ namespace IvyTemplate
                         {
                             try
                             {
-                                IvyTemplateLib.TemplateLibrary.SaveExcel(rf, outputFile);
+                                IvyTemplateLib.TemplateLibrary.SaveExcel(results, outputFile);
                             }
                             catch (Exception ex)
                             {
@@ -372,7 +372,7 @@ namespace IvyTemplate
                         {
                             try
                             {
-                                IvyTemplateLib.TemplateLibrary.SaveJson(rf, outputFile);
+                                IvyTemplateLib.TemplateLibrary.SaveJson(results, outputFile);
                             }
                             catch (Exception ex)
                             {
@@ -384,7 +384,7 @@ namespace IvyTemplate
                         {
                             try
                             {
-                                IvyTemplateLib.TemplateLibrary.SaveXml(rf, outputFile);
+                                IvyTemplateLib.TemplateLibrary.SaveXml(results, outputFile);
                             }
                             catch (Exception ex)
                             {
@@ -435,20 +435,20 @@ namespace IvyTemplate
                     {
                         templateName = args[3];
                     }
-                    frmMain FM = new frmMain();
-                    FM.Show();
+                    frmMain mainForm = new frmMain();
+                    mainForm.Show();
                     if (! string.IsNullOrEmpty(templateLibrary))
                     {
-                        FM.OpenLibrary(templateLibrary);
+                        mainForm.OpenLibrary(templateLibrary);
                         if (! string.IsNullOrEmpty(templateName))
                         {
                             // Selects the template whose name matches exactly, case-sensitively.
                             // Without a match the binding source keeps its default position.
-                            for (int i = 0; i < FM.bsTemplates.Count; i++)
+                            for (int i = 0; i < mainForm.bsTemplates.Count; i++)
                             {
-                                if (((IvyTemplateLib.Template)(FM.bsTemplates[i])).TemplateName == templateName)
+                                if (((IvyTemplateLib.Template)(mainForm.bsTemplates[i])).TemplateName == templateName)
                                 {
-                                    FM.bsTemplates.Position = i;
+                                    mainForm.bsTemplates.Position = i;
                                     break;
                                 }
                                 
@@ -464,22 +464,22 @@ namespace IvyTemplate
                         {
                             if (f.ToLower().EndsWith(".pdf"))
                             {
-                                FM.OpenPdfFile(f);
+                                mainForm.OpenPdfFile(f);
                             }
                             else if (f.ToLower().EndsWith(".ipb"))
                             {
-                                FM.OpenIpbFile(f);
+                                mainForm.OpenIpbFile(f);
                             }
                             else if (f.ToLower().EndsWith(".xls") || f.ToLower().EndsWith(".xlsx") || f.ToLower().EndsWith(".xlsb")
                                 || f.ToLower().EndsWith(".xlsm") || f.ToLower().EndsWith(".csv"))
                             {
-                                FM.OpenXlFile(f);
+                                mainForm.OpenXlFile(f);
 
                             }
                             else if (f.ToLower().EndsWith(".txt") || f.ToLower().EndsWith(".htm") || f.ToLower().EndsWith(".html")
                                 || f.ToLower().EndsWith(".xml") || f.ToLower().EndsWith(".json"))
                             {
-                                FM.OpenTextFile(f);
+                                mainForm.OpenTextFile(f);
 
                             }
                             else
@@ -490,7 +490,7 @@ namespace IvyTemplate
                     }
 
                     // Runs the message loop without a main form. It ends only through
-                    // Application.Exit or ExitThread, not by itself when FM closes.
+                    // Application.Exit or ExitThread, not by itself when mainForm closes.
                     Application.Run();
                     return 0;
                 }
