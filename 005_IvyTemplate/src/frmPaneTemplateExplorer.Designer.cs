@@ -147,7 +147,7 @@ namespace IvyTemplate
             this.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
             this.Name = "frmPaneTemplateExplorer";
             this.Text = "Template Explorer";
-            this.Load += new System.EventHandler(this.frmTree_Load);
+            this.Load += new System.EventHandler(this.frmPaneTemplateExplorer_Load);
             ((System.ComponentModel.ISupportInitialize)(this.tv1)).EndInit();
             this.toolStrip1.ResumeLayout(false);
             this.toolStrip1.PerformLayout();

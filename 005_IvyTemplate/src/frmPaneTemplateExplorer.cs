@@ -129,7 +129,7 @@ namespace IvyTemplate
             return result;
         }
 
-        private void frmTree_Load(object sender, EventArgs e)
+        private void frmPaneTemplateExplorer_Load(object sender, EventArgs e)
         {
             model.TemplateLibraryChanged += OnTemplateLibraryChanged;
 
@@ -206,7 +206,7 @@ namespace IvyTemplate
             string action = "Move";
             // Only an explicit Copy from the modifier keys copies. Every other effect is treated
             // as a move.
-            if (e.StandardDropActionFromKeys == DragDropEffects.Copy) { action = "Copy"; };
+            if (e.StandardDropActionFromKeys == DragDropEffects.Copy) { action = "Copy"; }
             string source = "";
             if (e.SourceModels.Count == 1)
             {
@@ -224,43 +224,43 @@ namespace IvyTemplate
             {
                 source = e.SourceModels.Count.ToString() + " items";
             }
-            string targetDisp = target.Name;
+            string targetName = target.Name;
             // A field target is shown by its template's name, since the dropped items join that
             // template.
-            if (target.ItemType == TreeItemType.Field) targetDisp = target.Parent.Name;
+            if (target.ItemType == TreeItemType.Field) targetName = target.Parent.Name;
 
             // Confirmation is skipped only for a move whose sources all belong to the target's
             // template, which is a reorder inside one template. Copies and moves to another
             // template or the library always ask first.
-            bool allowDags = true;
-            if (action == "Copy") allowDags = false;
+            bool skipConfirmation = true;
+            if (action == "Copy") skipConfirmation = false;
             else
             {
                 foreach (var sourceModel in e.SourceModels)
                 {
                     if (target.Template == null || ((TreeItem)sourceModel).Template.TemplateId != target.Template.TemplateId)
                     {
-                        allowDags = false;
+                        skipConfirmation = false;
                         break;
                     }
                 }
             }
-            if (!allowDags)
+            if (!skipConfirmation)
             {
-                if (MessageBox.Show(action + " " + source + " to " + targetDisp + "?", "Confirm", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
+                if (MessageBox.Show(action + " " + source + " to " + targetName + "?", "Confirm", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
                 {
                     return;
                 }
             }
-            foreach (TreeItem source2 in e.SourceModels)
+            foreach (TreeItem sourceItem in e.SourceModels)
             {
-                if (source2.ItemType == TreeItemType.Field)
+                if (sourceItem.ItemType == TreeItemType.Field)
                 {
                     if (target.ItemType == TreeItemType.Template || target.ItemType == TreeItemType.Field)
                     {
                         if (e.StandardDropActionFromKeys == DragDropEffects.Copy)
                         {
-                            Field newField = source2.Field.Copy();
+                            Field newField = sourceItem.Field.Copy();
                             if (target.ItemType == TreeItemType.Template)
                             {
                                 newField.SortOrder = nextFieldSortOrder(target.Template); // add to the end 
@@ -295,14 +295,14 @@ namespace IvyTemplate
                         else
                         {
                             // delete source
-                            source2.Template.Fields.Remove(source2.Field);
+                            sourceItem.Template.Fields.Remove(sourceItem.Field);
                             // The field is taken out and the gap closed before the insert below
                             // opens a new one. On a move within one template the shift then sees
                             // the final set of fields: with 1000, 1001, 1002, moving 1000 below
                             // 1002 gives 1000, 1001 and then 1002 for the moved field.
-                            foreach (Field field in source2.Template.Fields)
+                            foreach (Field field in sourceItem.Template.Fields)
                             {
-                                if (field.SortOrder > source2.Field.SortOrder)
+                                if (field.SortOrder > sourceItem.Field.SortOrder)
                                 {
                                     field.SortOrder--;
                                 }
@@ -310,7 +310,7 @@ namespace IvyTemplate
 
                             if (target.ItemType == TreeItemType.Template)
                             {
-                                source2.Field.SortOrder = nextFieldSortOrder(target.Template); // add to the end 
+                                sourceItem.Field.SortOrder = nextFieldSortOrder(target.Template); // add to the end 
                             }
                             if (target.ItemType == TreeItemType.Field)
                             {
@@ -330,24 +330,24 @@ namespace IvyTemplate
                                         field.SortOrder++;
                                     }
                                 }
-                                source2.Field.SortOrder = newSortOrder;
+                                sourceItem.Field.SortOrder = newSortOrder;
                             }
 
-                            target.Template.Fields.Add(source2.Field);
+                            target.Template.Fields.Add(sourceItem.Field);
                             // Drops the cache of the node the field came from, so it no longer
                             // lists the field.
-                            cachedTreeItems.Remove(source2.Parent);
+                            cachedTreeItems.Remove(sourceItem.Parent);
                         }
                     }
                 }
-                if (source2.ItemType == TreeItemType.Template && !target.IsAncestor(source2))
+                if (sourceItem.ItemType == TreeItemType.Template && !target.IsAncestor(sourceItem))
                 {
                     string newExtends = "";
                     // Dropping on the library makes the template extend itself, which makes it a
                     // root.
                     if (target.ItemType == TreeItemType.Library)
                     {
-                        newExtends = source2.Template.TemplateId;
+                        newExtends = sourceItem.Template.TemplateId;
                     }
                     else
                     {
@@ -355,12 +355,12 @@ namespace IvyTemplate
                     }
                     if (e.StandardDropActionFromKeys == DragDropEffects.Copy)
                     {
-                        Template newTemplate = source2.Template.Copy();
+                        Template newTemplate = sourceItem.Template.Copy();
                         newTemplate.TemplateId = Guid.NewGuid().ToString();
                         newTemplate.Extends = newExtends;
                         // The suffix is added only when the copy lands beside the original under
                         // the same parent.
-                        if (newTemplate.Extends == source2.Template.Extends)
+                        if (newTemplate.Extends == sourceItem.Template.Extends)
                         {
                             newTemplate.TemplateName = newTemplate.TemplateName + "_Copy";
                         }
@@ -373,10 +373,10 @@ namespace IvyTemplate
                     }
                     else
                     {
-                        source2.Template.Extends = newExtends;
+                        sourceItem.Template.Extends = newExtends;
                         // The old parent's cached children still hold the moved template until
                         // this entry is removed.
-                        cachedTreeItems.Remove(source2.Parent);
+                        cachedTreeItems.Remove(sourceItem.Parent);
                     }
                 }
             }
@@ -403,8 +403,8 @@ namespace IvyTemplate
             if (e.KeyCode == Keys.Delete)
             {
                 string action = "Delete ";
-                int count2 = tv1.SelectedObjects.Count;
-                if (MessageBox.Show(action + count2.ToString() + " item(s)?", "Confirm", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
+                int count = tv1.SelectedObjects.Count;
+                if (MessageBox.Show(action + count.ToString() + " item(s)?", "Confirm", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
                 {
                     return;
                 }
@@ -412,7 +412,7 @@ namespace IvyTemplate
                 // Holds the ids of templates already deleted. deleteTemplate has removed their
                 // fields and descendants along with them, so later selected fields of those
                 // templates are skipped.
-                HashSet<string> templatesToDag = new HashSet<string>(); // don't process templates twice - deletes template and descendants
+                HashSet<string> deletedTemplateIds = new HashSet<string>(); // don't process templates twice - deletes template and descendants
                 foreach (var selected in tv1.SelectedObjects)
                 {
                     TreeItem item = selected as TreeItem;
@@ -424,7 +424,7 @@ namespace IvyTemplate
                         return;
                     }
 
-                    if (!templatesToDag.Contains(item.Template.TemplateId))
+                    if (!deletedTemplateIds.Contains(item.Template.TemplateId))
                     {
                         if (item.ItemType == TreeItemType.Field)
                         {
@@ -449,7 +449,7 @@ namespace IvyTemplate
                             cachedTreeItems.Remove(item);
                             cachedTreeItems.Remove(item.Parent);
                             tv1.RefreshObject(item.Parent); // refrsh the target parent nodeset
-                            templatesToDag.Add(item.Template.TemplateId);
+                            deletedTemplateIds.Add(item.Template.TemplateId);
                         }
                     }
                 }
@@ -607,14 +607,14 @@ namespace IvyTemplate
                 // Several names may be entered at once. Repeated separators leave empty parts,
                 // which the whitespace check below skips, so "a, b" adds only a and b.
                 string[] fieldNameParts = fieldName.Split(new char[] { ',', ' ', ';', '|', '\n' });
-                foreach (string fieldName2 in fieldNameParts)
+                foreach (string fieldNamePart in fieldNameParts)
                 {
-                    string fieldName3 = fieldName2.Trim();
-                    if (!string.IsNullOrWhiteSpace(fieldName3))
+                    string trimmedName = fieldNamePart.Trim();
+                    if (!string.IsNullOrWhiteSpace(trimmedName))
                     {
                         Field field = new Field
                         {
-                            Name = fieldName3,
+                            Name = trimmedName,
                             SortOrder = nextFieldSortOrder(target.Template)
                         };
                         target.Template.Fields.Add(field);

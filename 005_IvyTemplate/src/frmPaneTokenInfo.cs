@@ -24,7 +24,7 @@ namespace IvyTemplate
             InitializeComponent();
         }
 
-        private void frmTokenProperties_Load(object sender, EventArgs e)
+        private void frmPaneTokenInfo_Load(object sender, EventArgs e)
         {
         }
 
@@ -186,7 +186,7 @@ namespace IvyTemplate
             Controls.Add(gvProp);
             Name = "frmTokenProperties";
             Text = "Token Info";
-            Load += frmTokenProperties_Load;
+            Load += frmPaneTokenInfo_Load;
             ((ISupportInitialize)gvProp).EndInit();
             ResumeLayout(false);
         }

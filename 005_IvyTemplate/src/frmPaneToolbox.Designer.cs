@@ -957,7 +957,7 @@ namespace IvyTemplate
             this.Font = new System.Drawing.Font("Segoe UI", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.Name = "frmPaneToolbox";
             this.Text = "Toolbox";
-            this.Load += new System.EventHandler(this.frmToolbox_Load);
+            this.Load += new System.EventHandler(this.frmPaneToolbox_Load);
             this.tabControl2.ResumeLayout(false);
             this.tabPage1.ResumeLayout(false);
             this.tabPage1.PerformLayout();

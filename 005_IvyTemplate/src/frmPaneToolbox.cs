@@ -373,7 +373,7 @@ namespace IvyTemplate
                 bool trim = chkTrimSpaces.Checked;
 
                 // Parsing uses the current culture.
-                if (!double.TryParse(txtLineDeviation.Text.Trim(), out double dev))
+                if (!double.TryParse(txtLineDeviation.Text.Trim(), out double deviation))
                 {
                     MessageBox.Show("Error parsing number '" + txtLineDeviation.Text + "'");
                     return;
@@ -382,29 +382,29 @@ namespace IvyTemplate
                 // Text is extracted from a copy filtered to the current page. The live parser's
                 // filter is then cleared and its history replaced by the copy's, so the extraction
                 // step is recorded.
-                PdfParser np = parser.Clone().FilterCurrentPage();
-                string extr;
+                PdfParser pageParser = parser.Clone().FilterCurrentPage();
+                string text;
                 // When every input matches the designer defaults, the parameterless overload is
                 // used.
-                if (pos==TextPosition.GeometricCompact && removeBlanks == true && trim == true && dev == 5)
+                if (pos==TextPosition.GeometricCompact && removeBlanks == true && trim == true && deviation == 5)
                 {
-                    extr = np.ExtractText();
+                    text = pageParser.ExtractText();
                 }
                 else 
                 {
-                    extr = np.ExtractText(pos, removeBlanks, trim, dev);
+                    text = pageParser.ExtractText(pos, removeBlanks, trim, deviation);
                 }
                 parser.FilterClear();
-                parser.ParsingHistory = np.ParsingHistory;
+                parser.ParsingHistory = pageParser.ParsingHistory;
                 showHistory();
-                MessageBox.Show(extr);
+                MessageBox.Show(text);
             }
             catch (Exception r)
             {
                 MessageBox.Show(r.Message);
             }
         }
-        private void frmToolbox_Load(object sender, EventArgs e)
+        private void frmPaneToolbox_Load(object sender, EventArgs e)
         {
             // Enabled follows model.EnableToolbox and updates as soon as the property changes.
             DataBindings.Add("Enabled", model, "EnableToolbox", true, DataSourceUpdateMode.OnPropertyChanged);
@@ -418,11 +418,11 @@ namespace IvyTemplate
         /// </summary>
         public void SuggestDefinition()
         {
-            string cnt = previewPanel.selectedToken.Text;
-            double? num = cnt.ToNumber();
+            string text = previewPanel.selectedToken.Text;
+            double? num = text.ToNumber();
             if (num == null)
             {
-                if (cnt.ToDate() == null)
+                if (text.ToDate() == null)
                 {
                     if (isFirst(previewPanel.selectedTokenCollectionIndex))
                     {
@@ -439,8 +439,8 @@ namespace IvyTemplate
                     }
                     else
                     {
-                        string ap = findAnchorPath(previewPanel.selectedTokenCollectionIndex);
-                        string definition = "Reset()" + ap + "\r\n.Find(\"" + previewPanel.selectedToken.Text + "\")";
+                        string anchorPath = findAnchorPath(previewPanel.selectedTokenCollectionIndex);
+                        string definition = "Reset()" + anchorPath + "\r\n.Find(\"" + previewPanel.selectedToken.Text + "\")";
                         parser.ParsingHistory.Clear();
                         parser.TraceClear();
                         parser.ParsingHistory.Add(definition);
@@ -452,48 +452,48 @@ namespace IvyTemplate
             }
             // Each hop moves to the next token on the left. Numbers and dates are stepped over,
             // and the first token that is neither ends the walk as the label.
-            string toRight = "";
-            int sel = previewPanel.selectedTokenCollectionIndex;
-            int left;
+            string steps = "";
+            int index = previewPanel.selectedTokenCollectionIndex;
+            int labelIndex;
             while (true)
             {
-                left = findLeftToken(sel);
-                if (left < 0)
+                labelIndex = findLeftToken(index);
+                if (labelIndex < 0)
                 {
                     break;
                 }
 
-                toRight += "\r\n.Right()";
-                sel = left;
-                num = parser.Tokens[left].Text.ToNumber();
+                steps += "\r\n.Right()";
+                index = labelIndex;
+                num = parser.Tokens[labelIndex].Text.ToNumber();
                 if (num == null)
                 {
-                    if (parser.Tokens[left].Text.ToDate() == null)
+                    if (parser.Tokens[labelIndex].Text.ToDate() == null)
                     {
                         break;
                     }
                 }
             }
-            sel = previewPanel.selectedTokenCollectionIndex;
-            if (left < 0)
+            index = previewPanel.selectedTokenCollectionIndex;
+            if (labelIndex < 0)
             {
                 // A left walk that ran out of tokens without reaching a label is discarded, so its
                 // Right() steps never mix with the Down() steps.
-                toRight = "";
+                steps = "";
                 while (true)
                 {
-                    left = findUpToken(sel);
-                    if (left < 0)
+                    labelIndex = findUpToken(index);
+                    if (labelIndex < 0)
                     {
                         break;
                     }
 
-                    toRight += "\r\n.Down()";
-                    sel = left;
-                    num = parser.Tokens[left].Text.ToNumber();
+                    steps += "\r\n.Down()";
+                    index = labelIndex;
+                    num = parser.Tokens[labelIndex].Text.ToNumber();
                     if (num == null)
                     {
-                        if (parser.Tokens[left].Text.ToDate() == null)
+                        if (parser.Tokens[labelIndex].Text.ToDate() == null)
                         {
                             break;
                         }
@@ -502,10 +502,10 @@ namespace IvyTemplate
             }
             // The Find target is the label the walk reached, followed by the hop steps in the
             // order they were collected.
-            if (left >= 0)
+            if (labelIndex >= 0)
             {
-                string ap = findAnchorPath(left);
-                string definition = "Reset()" + ap + "\r\n.Find(\"" + parser.Tokens[left].Text + "\")" + toRight;
+                string anchorPath = findAnchorPath(labelIndex);
+                string definition = "Reset()" + anchorPath + "\r\n.Find(\"" + parser.Tokens[labelIndex].Text + "\")" + steps;
                 parser.ParsingHistory.Clear();
                 parser.TraceClear();
                 parser.ParsingHistory.Add(definition);

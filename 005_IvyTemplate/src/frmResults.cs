@@ -25,19 +25,19 @@ namespace IvyTemplate
             // entries as files.
             for (int i = 0; i < files.Count; i++)
             {
-                Form p = frmTable.PreviewResult(resultList[i], false);
+                Form preview = frmTable.PreviewResult(resultList[i], false);
 
-                TabPage tp = new TabPage(files[i].ToString());              
+                TabPage tab = new TabPage(files[i].ToString());              
                 // A form can only be added to a TabPage once it is not top-level, so TopLevel must
                 // be false before the Controls.Add below.
-                p.TopLevel = false;
-                p.Parent = this;
-                p.Visible = true;
-                p.FormBorderStyle = FormBorderStyle.None;
-                p.WindowState = FormWindowState.Maximized;
-                p.Dock = DockStyle.Fill;
-                tp.Controls.Add(p);
-                tabControl1.TabPages.Add(tp);           
+                preview.TopLevel = false;
+                preview.Parent = this;
+                preview.Visible = true;
+                preview.FormBorderStyle = FormBorderStyle.None;
+                preview.WindowState = FormWindowState.Maximized;
+                preview.Dock = DockStyle.Fill;
+                tab.Controls.Add(preview);
+                tabControl1.TabPages.Add(tab);           
             }          
         }
 

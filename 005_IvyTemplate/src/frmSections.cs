@@ -24,10 +24,10 @@ namespace IvyTemplate
 
         private void frmSections_Load(object sender, EventArgs e)
         {
-            List<Section> l = new List<Section>();
+            List<Section> roots = new List<Section>();
             // Sections whose ID equals their own ParentID are the roots.
-            l.AddRange(Sections.Where(x=>x.ID == x.ParentID).ToList());          
-            tv1.Roots = l;
+            roots.AddRange(Sections.Where(x=>x.ID == x.ParentID).ToList());          
+            tv1.Roots = roots;
             tv1.CanExpandGetter = this.CanExpandGetter;
             tv1.ChildrenGetter = this.ChildrenGetter;
             tv1.ExpandAll();
@@ -36,27 +36,27 @@ namespace IvyTemplate
             tv1.SelectedIndex = 0;
         }
 
-        private IEnumerable<Section> ChildrenGetter(object model)
+        private IEnumerable<Section> ChildrenGetter(object item)
         {
-            List<Section> sl = new List<Section>();
-            Section e = (Section) model;
+            List<Section> children = new List<Section>();
+            Section section = (Section) item;
             for (int i = 0; i < Sections.Count; i++)
             {
                 // Skipping self-parented sections keeps a root from listing itself as its own
                 // child, which would make ExpandAll recurse without end.
-                if (Sections[i].ParentID == e.ID && Sections[i].ID != Sections[i].ParentID)
-                    sl.Add(Sections[i]);
+                if (Sections[i].ParentID == section.ID && Sections[i].ID != Sections[i].ParentID)
+                    children.Add(Sections[i]);
             }
-            return (sl);
+            return (children);
         }
 
-        private bool CanExpandGetter(object model)
+        private bool CanExpandGetter(object item)
         {
-            Section e = (Section)model;
+            Section section = (Section)item;
             // This must use the same test as ChildrenGetter, or a node shows an expander with no
             // children under it.
             for (int i = 0; i < Sections.Count; i++)
-                if (Sections[i].ParentID == e.ID && Sections[i].ID != Sections[i].ParentID)
+                if (Sections[i].ParentID == section.ID && Sections[i].ID != Sections[i].ParentID)
                     return (true);
             return (false);
         }
@@ -75,17 +75,17 @@ namespace IvyTemplate
         {
             if (tv1.SelectedObjects == null)
                 return;
-            List<Section> l = new List<Section>();
-            foreach (Section i in tv1.SelectedObjects)
-                l.Add(i);
-            if (l.Count == 0)
+            List<Section> selected = new List<Section>();
+            foreach (Section section in tv1.SelectedObjects)
+                selected.Add(section);
+            if (selected.Count == 0)
                 return;
            
             // The parser and token come from the first selected section only. Clearing first drops
             // the previous selection's filter.
-            Section s = l[0];
+            Section s = selected[0];
             s.BaseParser.FilterClear();
-            s.BaseParser.FilterSections(l);
+            s.BaseParser.FilterSections(selected);
             s.BaseParser.Token = s.Token;
             model.previewPanel.Redraw();
                 
